@@ -1,0 +1,43 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+//Genesis World package manager global settings
+public class GPManagerSettings
+{
+    public string PractionnerIDRemembered;
+    public List<string> ModulesLocationPaths;
+    public int dateFormatIndex;
+    public string language = "English";
+    public string logoPath = string.Empty;
+    public bool automaticFileOpening = true;
+    public int csvFormat = 1;
+
+    //Init
+    public GPManagerSettings()
+    {
+        // Both are non-null after any constructor, so callers need no null checks.
+        PractionnerIDRemembered = string.Empty;
+        ModulesLocationPaths = new List<string>();
+    }
+
+    public GPManagerSettings(string practionnerIDRemembered, List<string> modulesLocationPaths = null)
+    {
+        // Null arguments become an empty string or an empty list.
+        PractionnerIDRemembered = practionnerIDRemembered != null ? practionnerIDRemembered.Clone() as string : string.Empty;
+        ModulesLocationPaths = modulesLocationPaths != null ? modulesLocationPaths.Clone() as List<string> : new List<string>();
+    }
+
+    public GPManagerSettings(GPManagerSettings other)
+    {
+        // Only these two fields are set here. The others take their declared defaults.
+        PractionnerIDRemembered = other.PractionnerIDRemembered != null ? other.PractionnerIDRemembered.Clone() as string : string.Empty;
+        ModulesLocationPaths = other.ModulesLocationPaths != null ? other.ModulesLocationPaths.Clone() as List<string> : new List<string>();
+    }
+
+    //Deep copy
+    public GPManagerSettings Clone()
+    {
+        return new GPManagerSettings(this);
+    }
+}

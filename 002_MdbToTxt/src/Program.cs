@@ -11,13 +11,12 @@ namespace MdbToTxt
     {
         static void Main(string[] args)
         {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
             string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "input.txt");
             if (File.Exists(path))
             {
-                // The whole file content is used as the database path, so a trailing newline makes
-                // File.Exists fail and nothing is exported.
-                string pathDB = File.ReadAllText(path);
+                string pathDB = File.ReadAllText(path).TrimEnd('\r', '\n');
                 if (File.Exists(pathDB))
                 {
                     ExportToCSV(pathDB, "Patient",

@@ -9,11 +9,6 @@ public class MdbToTxtTests
 {
     static readonly string SampleDb = Path.Combine(AppContext.BaseDirectory, "data", "gpv1_sample.mdb");
 
-    static MdbToTxtTests()
-    {
-        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-    }
-
     // Copies the built program into its own folder and runs it as the launcher does: input.txt
     // beside it, written with WriteLine.
     static string RunExtractor(string databasePath)

@@ -2584,7 +2584,7 @@ public class SceneScript : MonoBehaviour
         }
         Doctor doctor = this.GPManager.DoctorManager.Doctors.Find(x => x.Id == patientData["MedecinPrescripteur"]);
 
-        Gender gender = (patientData["Sexe"] == "Homme") ? Gender.MALE : ((patientData["Sexe"] == "Femme") ? Gender.FEMALE : Gender.UNKNOW);
+        Gender gender = (patientData["Sexe"] == "Homme") ? Gender.MAN : ((patientData["Sexe"] == "Femme") ? Gender.WOMAN : Gender.UNKNOWN);
 
         Patient newPatient = new Patient(new UserInformations(patientData["Nom"], patientData["Prenom"], patientData["Adresse"], patientData["Ville"], zipCode, patientData["Email"], patientData["Telephone"]),
                                     birthDate,

@@ -406,7 +406,7 @@ public class UpdateManager : MonoBehaviour
 
         foreach (DownloadableSoftware downloadableSoftware in _downloadableSoftwareList)
         {
-            downloadableSoftware.updateItem.status = downloadableSoftware.updateItem.isActive ? UpdateItem.Status.WAITING : UpdateItem.Status.IGNORED;
+            downloadableSoftware.updateItem.status = downloadableSoftware.updateItem.isActive ? UpdateItem.Status.WAITING : UpdateItem.Status.SKIP;
         }
 
         foreach (DownloadableSoftware downloadableSoftware in _downloadableSoftwareList)

@@ -130,7 +130,7 @@ namespace Interface
 
             // For VOLUME charts the module's name decides between the two volume graphs: slot 5 is
             // used for the dynamic modules listed below, slot 1 for the others.
-            if (type == AModule.GraphType.VOLUME && FindObjectOfType<Interface.ChartPanelScript>() != null && FindObjectOfType<ChartPanelScript>().CurrentModuleGO != null)
+            if (type == AModule.GraphType.VOLUME && FindObjectOfType<ChartPanelScript>() != null && FindObjectOfType<ChartPanelScript>().CurrentModuleGO != null)
             {
                 var module_fresh = InterfaceManager.singleton.sceneScript.GPManager.ModuleManager.Modules.Find(x => x.Id == FindObjectOfType<ChartPanelScript>().CurrentModuleGO.name);
                 bool is_dynamic = module_fresh.Name.StartsWith("VVS") || module_fresh.Name.StartsWith("VVS Dynamique") || module_fresh.Name.StartsWith("RFT") ||

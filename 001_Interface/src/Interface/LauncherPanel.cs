@@ -114,7 +114,7 @@ namespace Interface {
 
 			// Filters
 			// - usage
-			_usage = (toggleBilan.isOn ? (int)AModule.EnumUsage.Bilan : 0) + (toggleReeducation.isOn ? (int)AModule.EnumUsage.Reeducation : 0);
+			_usage = (toggleBilan.isOn ? (int)AModule.ModuleUsage.RESULTS : 0) + (toggleReeducation.isOn ? (int)AModule.ModuleUsage.REEDUCATION : 0);
 
 			// - family
 			_family = 0;

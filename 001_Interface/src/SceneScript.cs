@@ -689,7 +689,7 @@ public class SceneScript : MonoBehaviour
             packageImage.GetComponent<MouseEventsAction>().AssignDelegateOnPointerEnter(obj => {
                 APackage pack = obj as APackage;
 
-                if (!InfoTooltip.activeInHierarchy) InfoTooltip.SetActive(false);
+                if (!InfoTooltip.activeInHierarchy) InfoTooltip.SetActive(true);
 
                 InfoTooltip.transform.Find("InfoName").GetComponent<TextMeshProUGUI>().text = pack != null && pack.Name != null ? pack.Name.Clone() as string : string.Empty;
                 InfoTooltip.transform.Find("InfoIndication").GetComponent<TextMeshProUGUI>().text = pack != null && pack.Indication != null ? pack.Indication.Clone() as string : string.Empty;
@@ -717,7 +717,7 @@ public class SceneScript : MonoBehaviour
                         imgModule.GetComponent<MouseEventsAction>().AssignDelegateOnPointerEnter(obj2 => {
                             AModule mod = obj2 as AModule;
 
-                            if (!InfoTooltip.activeInHierarchy) InfoTooltip.SetActive(false);
+                            if (!InfoTooltip.activeInHierarchy) InfoTooltip.SetActive(true);
 
                             InfoTooltip.transform.Find("InfoName").GetComponent<TextMeshProUGUI>().text = mod != null && mod.Name != null ? mod.Name.Clone() as string : string.Empty;
                             InfoTooltip.transform.Find("InfoIndication").GetComponent<TextMeshProUGUI>().text = mod != null && mod.Indication != null ? mod.Indication.Clone() as string : string.Empty;
@@ -727,7 +727,7 @@ public class SceneScript : MonoBehaviour
                             return 0;
                         }, module);
                         imgModule.GetComponent<MouseEventsAction>().AssignDelegateOnPointerExit(obj2 => {
-                            if (!InfoTooltip.activeInHierarchy) InfoTooltip.SetActive(false);
+                            if (InfoTooltip.activeInHierarchy) InfoTooltip.SetActive(false);
                             return 0;
                         }, null);
                     }
@@ -2678,9 +2678,8 @@ public class SceneScript : MonoBehaviour
         if (!Directory.Exists("C:/Users/" + Environment.UserName + "/AppData/LocalLow/Solvira/GPData"))
             Directory.CreateDirectory("C:/Users/" + Environment.UserName + "/AppData/LocalLow/Solvira/GPData");
 
-        this._LoadSettings();
         this._LoadConfiguration("Practionners");
-        _LoadFilterModuleImages();
+        this._LoadSettings();
 
         Thread otherConfigurationThread = null;
         otherConfigurationThread = new Thread(new ThreadStart(_LoadSpecificConfiguration));
@@ -2689,6 +2688,8 @@ public class SceneScript : MonoBehaviour
         Thread packageAndModuleManager = null;
         packageAndModuleManager = new Thread(new ThreadStart(_Initialisation));
         packageAndModuleManager.Start();
+        packageAndModuleManager.Join();
+        _LoadFilterModuleImages();
 
         _LoadSidebarImages();
         _LoadCategoryListingImages();

@@ -125,6 +125,21 @@ namespace UnityEngine
             return Load(path, typeof(Texture2D));
         }
 
+        /// <summary>The scene's objects (or components) of that type, inactive ones included.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            List<T> found = new List<T>();
+            foreach (GameObject go in Engine.SceneObjects())
+            {
+                if (go is T)
+                    found.Add((T)(Object)go);
+                foreach (Component c in go.components)
+                    if (c is T && !c.destroyed)
+                        found.Add((T)(Object)c);
+            }
+            return found.ToArray();
+        }
+
         public static T Load<T>(string path) where T : Object
         {
             return (T)Load(path, typeof(T));

@@ -170,7 +170,7 @@ namespace Start
             string typeName = typeAndMethod.Substring(0, dot), methodName = typeAndMethod.Substring(dot + 1);
             Component component = colon < 0 ? FindComponent(typeName)
                 : Resolve(handler.Substring(0, colon)).GetComponents<Component>().First(c => c.GetType().Name == typeName);
-            foreach (MethodInfo method in component.GetType().GetMethods().Where(m => m.Name == methodName).OrderBy(m => m.GetParameters().Length))
+            foreach (MethodInfo method in component.GetType().GetMethods().Where(m => m.Name == methodName).OrderBy(m => m.GetParameters().Length).ThenBy(m => Rank(m, argument)))
             {
                 ParameterInfo[] parameters = method.GetParameters();
                 object[] values = parameters.Select(p => p.HasDefaultValue ? p.DefaultValue : null).ToArray();
@@ -186,6 +186,22 @@ namespace Start
             throw new ArgumentException("No " + methodName + " on " + typeName + " for this argument");
         }
 
+        /// <summary>An overload taking a component the target holds comes first, then one taking the object.</summary>
+        private static int Rank(MethodInfo method, string argument)
+        {
+            Type type = method.GetParameters().Select(p => p.ParameterType).FirstOrDefault();
+            if (argument == null || type == null || !(typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)))
+                return 2;
+            try
+            {
+                return type == typeof(GameObject) ? 1 : Resolve(argument).GetComponents<Component>().Any(type.IsInstanceOfType) ? 0 : 2;
+            }
+            catch (Exception)
+            {
+                return 2;
+            }
+        }
+
         private static bool TryConvert(string argument, Type type, out object value)
         {
             value = null;
@@ -194,7 +210,7 @@ namespace Start
                 if (type == typeof(GameObject))
                     value = Resolve(argument);
                 else if (typeof(Component).IsAssignableFrom(type))
-                    value = Resolve(argument).GetComponent(type);
+                    value = Resolve(argument).GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType) ?? Resolve(argument).GetComponent(type);
                 else
                     value = Convert.ChangeType(argument, type, CultureInfo.InvariantCulture);
                 return value != null;

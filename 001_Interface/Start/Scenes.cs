@@ -103,6 +103,7 @@ namespace Start
             Options(addPatient.dropdown_gender, "Inconnu", "Homme", "Femme", "Indéterminé");
             Options(At(sceneScript.CreatePatientPanel, "Body/PatientGender/Dropdown").GetComponent<TMP_Dropdown>(), "Inconnu", "Homme", "Femme", "Indéterminé");
             Options(At(sceneScript.EditPatientPopup, "EditPatientPanel/Body/PatientGender/Dropdown").GetComponent<TMP_Dropdown>(), "Inconnu", "Homme", "Femme", "Indéterminé");
+            addPatient.inputField_BirthDate.inputs = Elements<InputField>(addPatient.inputField_BirthDate.gameObject, "inputs", 3);
             manager.toggles_launchChoice = Elements<Toggle>(manager.gameObject, "toggles_launchChoice", 3);
             manager.toggle_input = manager.toggles_launchChoice[0].gameObject;
             manager.toggle_default = manager.toggles_launchChoice[1].gameObject;

@@ -55,7 +55,7 @@ public class APathologie
     /// </summary>
     public void Save()
     {
-        if (value == string.Empty || Interface.InterfaceManager.singleton.sceneScript.GPManager.pathologies.Find(x => x.value == value) != null)
+        if (value == string.Empty || Interface.InterfaceManager.singleton.sceneScript.GPManager.pathologies.Find(x => x.value == value && x != this) != null)
         {
             return;
         }

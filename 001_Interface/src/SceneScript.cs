@@ -1049,6 +1049,7 @@ public class SceneScript : MonoBehaviour
                 newPractionner.InformationsSharedWith = GPManager.CurrentPractionner.InformationsSharedWith;
                 newPractionner.SharedPatients = GPManager.CurrentPractionner.SharedPatients;
                 newPractionner.AllPatients = GPManager.CurrentPractionner.AllPatients;
+                newPractionner.UserPresets = GPManager.CurrentPractionner.UserPresets;
 
                 GPManager.PractionnerManager.Practionners.RemoveAt(index);
                 GPManager.PractionnerManager.Practionners.Add(newPractionner);
@@ -1059,6 +1060,7 @@ public class SceneScript : MonoBehaviour
 
             TopInfoContainer.transform.Find("SelectedPractionnerPanel/SelectedPractionnerName").GetComponent<TextMeshProUGUI>().text = newPractionner.UserInformations.FirstName + " " + newPractionner.UserInformations.LastName;
             File.Delete(GPDataFolderPath + "/Practionners/" + GPManager.CurrentPractionner.UserInformations.FirstName + "." + GPManager.CurrentPractionner.UserInformations.LastName + ";" + GPManager.CurrentPractionner.Id + ".json");
+            GPManager.CurrentPractionner = newPractionner;
             EditPractionnerPopup.SetActive(false);
         }
         else {
@@ -1072,7 +1074,6 @@ public class SceneScript : MonoBehaviour
             foreach (string key in inputFields.Keys.ToList<string>()) {
                 inputFields[key].text = string.Empty;
             }
-            practDropdown.Results.Clear();
             panel.SetActive(false);
         }
 
@@ -1092,6 +1093,7 @@ public class SceneScript : MonoBehaviour
             newInformationsSharedWith.Add(pract.Id);
         }
         newPractionner.InformationsSharedWith = (newInformationsSharedWith.Clone() as List<string>);
+        practDropdown.Results.Clear();
 
         CommunicationManager.ExportClass(GPDataFolderPath + "/Practionners/" + newPractionner.UserInformations.FirstName + "." + newPractionner.UserInformations.LastName + ";" + newPractionner.Id + ".json", newPractionner);
     }
@@ -1365,6 +1367,7 @@ public class SceneScript : MonoBehaviour
 
                 int index = GPManager.PatientManager.Patients.FindIndex((x => x.Id == GPManager.CurrentPatient.Id));
                 newPatient.Id = GPManager.PatientManager.Patients[index].Id != null ? GPManager.PatientManager.Patients[index].Id.Clone() as string : string.Empty;
+                newPatient.SessionsID = GPManager.CurrentPatient.SessionsID;
 
                 GPManager.PatientManager.Patients.RemoveAt(index);
                 GPManager.PatientManager.Patients.Add(newPatient);
@@ -1639,6 +1642,7 @@ public class SceneScript : MonoBehaviour
 
                 int index = GPManager.DoctorManager.Doctors.FindIndex((x => x.Id == GPManager.CurrentDoctor.Id));
                 newDoctor.Id = GPManager.DoctorManager.Doctors[index].Id != null ? GPManager.DoctorManager.Doctors[index].Id.Clone() as string : string.Empty;
+                newDoctor.PatientsIDAssigned = GPManager.CurrentDoctor.PatientsIDAssigned;
 
                 GPManager.DoctorManager.Doctors.RemoveAt(index);
                 GPManager.DoctorManager.Doctors.Add(newDoctor);

@@ -131,8 +131,8 @@ namespace Interface
                 if (prac != InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner)
                 {
                     var option = new Dropdown.OptionData(prac.UserInformations.LastName + " " + prac.UserInformations.FirstName);
-                    partage.AddOption(option, null, false);
-                    partage.Options[partage.Options.Count - 1].Selected = InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.InformationsSharedWith.Contains(option.text);
+                    partage.AddOption(option, prac, false);
+                    partage.Options[partage.Options.Count - 1].Selected = InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.InformationsSharedWith.Contains(prac.Id);
                 }
             }
             notes.text = InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.AdditionalNotes;
@@ -253,13 +253,14 @@ namespace Interface
             {
                 if (i.Selected)
                 {
-                    tmp.Add(i.Data.text);
+                    tmp.Add((i.Data.ObjInstance as Practionner).Id);
                 }
             }
             InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.InformationsSharedWith = tmp;
             InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.AdditionalNotes = notes.text;
             InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.SecretQuestion = questionSecrete.text;
-            InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.SecretAnswer = reponseSecrete.text;
+            InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.SecretAnswer = reponseSecrete.text == _previousInformations[12] ? reponseSecrete.text : SceneScript.EncodePasswordToBase64(reponseSecrete.text);
+            System.IO.File.Delete(InterfaceManager.singleton.GPDataFolderPath + "/Practionners/" + _previousInformations[1] + "." + _previousInformations[0] + ";" + InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.Id + ".json");
             CommunicationManager.ExportClass(InterfaceManager.singleton.GPDataFolderPath + "/Practionners/" + InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.UserInformations.FirstName + "." + InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.UserInformations.LastName + ";" + InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.Id + ".json", InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner, true);
 
             Debug.Log("Validate");

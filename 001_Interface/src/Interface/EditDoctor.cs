@@ -113,6 +113,7 @@ namespace Interface
 			if (inputField_LastName.text == string.Empty || inputField_FirstName.text == string.Empty)
 				return;
 			
+			string previousFile = InterfaceManager.singleton.GPDataFolderPath + "/Doctors/" + _doctor.UserInformations.FirstName + "." + _doctor.UserInformations.LastName + ";" + _doctor.Id + ".json";
 			//Edit doctor
 			_doctor.UserInformations.LastName = inputField_LastName.text;
 			_doctor.UserInformations.FirstName = inputField_FirstName.text;
@@ -140,6 +141,7 @@ namespace Interface
 			}
 					
 			//Save doctor file
+			File.Delete (previousFile);
 			CommunicationManager.ExportClass(InterfaceManager.singleton.GPDataFolderPath + "/Doctors/" + _doctor.UserInformations.FirstName + "." + _doctor.UserInformations.LastName + ";" + _doctor.Id + ".json", _doctor, true);
 
 			//Close this panel

@@ -361,7 +361,7 @@ namespace Interface
 		}
 
 		/// <summary>
-		/// The page argument is ignored. A load still running is aborted before a new one starts,
+		/// The page argument is ignored. A load still running is waited for before a new one starts,
 		/// so only one loader thread runs at a time.
 		/// </summary>
 		public void LoadSessions(int page = -1)
@@ -372,7 +372,7 @@ namespace Interface
 			}
             if(_thread != null)
 			{
-				_thread.Abort();
+				_thread.Join();
 				_thread = null;
 			}
 			_thread = new Thread(LoadThreadSessions);

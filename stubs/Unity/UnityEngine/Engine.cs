@@ -91,11 +91,14 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Awake then OnEnable, when the component's object is active.</summary>
-        internal static void Awaken(Component c)
+        /// <summary>
+        /// Awake then OnEnable, when the component's object is active. A component the missing
+        /// scene held (loaded) was awoken with the scene, whatever the object's state now.
+        /// </summary>
+        internal static void Awaken(Component c, bool loaded = false)
         {
             Behaviour b = c as Behaviour;
-            if (b == null || !c.gameObject.activeInHierarchy)
+            if (b == null || (!loaded && !c.gameObject.activeInHierarchy))
                 return;
             if (!b.awoken)
             {

@@ -34,7 +34,7 @@ namespace UnityEngine
         {
             Component c = go.Attach(type);
             Fill(c, 0);
-            Engine.Awaken(c);
+            Engine.Awaken(c, true);
             return c;
         }
 
@@ -89,7 +89,7 @@ namespace UnityEngine
             GameObject holder = Child(owner.gameObject, field.Name, owner.gameObject.isAsset);
             Component c = holder.Attach(type);
             Fill(c, depth + 1);
-            Engine.Awaken(c);
+            Engine.Awaken(c, true);
             return c;
         }
 

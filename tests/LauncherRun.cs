@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Start;
 using UnityEngine;
 
@@ -53,6 +54,38 @@ class LauncherRun
         Stopwatch clock = Stopwatch.StartNew();
         while (!condition() && clock.Elapsed.TotalSeconds < seconds)
             Commands.Wait(0.05f);
+    }
+
+    /// <summary>Lays out the stand-in exercise program as an installed package under location.</summary>
+    public static string InstallModule(string location, string version)
+    {
+        string folder = Path.Combine(location, "BalanceTrainer");
+        Directory.CreateDirectory(folder + "/BalanceTrainer_Data/Resources");
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "module.py"), folder + "/BalanceTrainer.exe", true);
+        File.SetUnixFileMode(folder + "/BalanceTrainer.exe", UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        File.WriteAllText(folder + "/BalanceTrainer_Data/Resources/info.info", version + Environment.NewLine);
+        return folder;
+    }
+
+    /// <summary>Logged in as a new practitioner with a selected patient, modules under location.</summary>
+    public LauncherRun WithPatient(string location)
+    {
+        Do("set SceneScript.CreatePractionnerPanel/Body/PractionnerLastName/Field Martin",
+            "call SceneScript.CreatePractionnerFromValuesEntered SceneScript.CreatePractionnerPanel",
+            "set AddPatient.inputField_LastName Durand", "set AddPatient.inputField_FirstName Hélène", "call AddPatient.AddNewPatient",
+            "set InterfaceManager.settingsInputPath " + location,
+            "call SceneScript.RefreshPackagesDetectedSettingsPanel InterfaceManager.settingsInputPath",
+            "call SceneScript.SaveGPGlobalSettings true", "set InterfaceManager.panel_softwares true", "frames 2");
+        return this;
+    }
+
+    /// <summary>Runs frames until a new session file is recorded and the program has quit.</summary>
+    public Session NextSession(int before)
+    {
+        Until(() => Directory.GetFiles(GPData + "/Sessions").Length > before && Directory.GetFiles(Folder, "gp.lock", SearchOption.AllDirectories).Length == 0, 20);
+        // The session list takes the new session at its next refresh.
+        Until(() => UnityEngine.Object.FindObjectOfType<Interface.InterfaceManager>().content_sessions.transform.Cast<Transform>().Any(row => row.name == Manager.SessionManager.Sessions[0].Id));
+        return Manager.SessionManager.Sessions[0];
     }
 
     public string Show(string target)

@@ -88,6 +88,12 @@ namespace Start
             {
                 Component component = FindComponent(steps[0].Substring(0, dot));
                 object value = component.GetType().GetField(steps[0].Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(component);
+                if (value is Array)
+                {
+                    // An array field's element is chosen with #index.
+                    value = ((Array)value).GetValue(int.Parse(steps[1].Substring(1)));
+                    steps = steps.Where((step, i) => i != 1).ToArray();
+                }
                 current = value is GameObject ? ((GameObject)value).transform : ((Component)value).transform;
             }
             else
@@ -173,8 +179,9 @@ namespace Start
             foreach (MethodInfo method in component.GetType().GetMethods().Where(m => m.Name == methodName).OrderBy(m => m.GetParameters().Length).ThenBy(m => Rank(m, argument)))
             {
                 ParameterInfo[] parameters = method.GetParameters();
-                object[] values = parameters.Select(p => p.HasDefaultValue ? p.DefaultValue : null).ToArray();
-                if (argument == null ? parameters.Any(p => !p.HasDefaultValue) : parameters.Length == 0)
+                // A pointer handler is called as the pointer would call it.
+                object[] values = parameters.Select(p => p.HasDefaultValue ? p.DefaultValue : p.ParameterType == typeof(PointerEventData) ? new PointerEventData() : null).ToArray();
+                if (argument == null ? parameters.Any(p => !p.HasDefaultValue && p.ParameterType != typeof(PointerEventData)) : parameters.Length == 0)
                     continue;
                 if (argument != null && !TryConvert(argument, parameters[0].ParameterType, out values[0]))
                     continue;

@@ -135,12 +135,12 @@ public class SceneScript : MonoBehaviour
                 foreach (DirectoryInfo childD in childDir) {
                     Debug.Log(" - Found directory : " + childD.FullName);
                     string softwareAppPath = childD.Name;
-                    string dataFolderName = childD.Name + "_DATA";
+                    string dataFolderName = childD.Name + "_Data";
                     string softwareName = childD.Name;
 
                     if (softwareAppPath.EndsWith(" [PhysioVR]")) {
                         softwareName = childD.Name.Substring(0, childD.Name.IndexOf(" [PhysioVR]"));
-                        dataFolderName = softwareName + "_DATA";
+                        dataFolderName = softwareName + "_Data";
                     }
 
                     if (File.Exists(modulePack + "/" + softwareAppPath + "/" + dataFolderName + "/Resources/info.info")) {
@@ -295,6 +295,8 @@ public class SceneScript : MonoBehaviour
         }
 
         Debug.Log("Look most recent between : " + string.Join(".", str2) + " and " + string.Join(".", str1));
+        str1 = str1.Select(part => part.PadLeft(10, '0')).ToArray();
+        str2 = str2.Select(part => part.PadLeft(10, '0')).ToArray();
 
         if (str2[0].CompareTo(str1[0]) != 0) {
             return str2[0].CompareTo(str1[0]);
@@ -2784,12 +2786,13 @@ public class SceneScript : MonoBehaviour
 
     IEnumerator CreateNewSession(string inputFilePath, string outputFilePath)
     {
+        yield return new WaitForEndOfFrame();
+
         if (GPManager.CurrentPatient == null) {
             Debug.Log("Can't create a new session : Empty patient!");
+            _coroutine_createSession = null;
             yield break;
         }
-
-        yield return new WaitForEndOfFrame();
 
         // Wait for 1 sec
         yield return new WaitForSecondsRealtime(1.0f);

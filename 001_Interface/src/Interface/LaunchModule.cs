@@ -93,10 +93,10 @@ namespace Interface
             for(int i = 0; i<InterfaceManager.singleton.sceneScript.GPManager.GlobalSettings.ModulesLocationPaths.Count; i++){
                 foreach (APackage p in package){
                     string packagePath = InterfaceManager.singleton.sceneScript.GPManager.GlobalSettings.ModulesLocationPaths[i] + "/" + p.Name + "/" + p.Name + ".exe" ;
-                    string packagePath_PIC = InterfaceManager.singleton.sceneScript.GPManager.GlobalSettings.ModulesLocationPaths[i] + "/" + p.Name + " [VelreRel]/" + p.Name + ".exe" ;
+                    string packagePath_PIC = InterfaceManager.singleton.sceneScript.GPManager.GlobalSettings.ModulesLocationPaths[i] + "/" + p.Name + " [PhysioVR]/" + p.Name + ".exe" ;
                     
-                    string infoPath = InterfaceManager.singleton.sceneScript.GPManager.GlobalSettings.ModulesLocationPaths[i] + "/" + p.Name + "/" + p.Name + "_DATA/Resources/info.info" ;
-                    string infoPath_PIC = InterfaceManager.singleton.sceneScript.GPManager.GlobalSettings.ModulesLocationPaths[i] + "/" + p.Name + " [VelreRel]/" + p.Name + "_DATA/Resources/info.info" ;
+                    string infoPath = InterfaceManager.singleton.sceneScript.GPManager.GlobalSettings.ModulesLocationPaths[i] + "/" + p.Name + "/" + p.Name + "_Data/Resources/info.info" ;
+                    string infoPath_PIC = InterfaceManager.singleton.sceneScript.GPManager.GlobalSettings.ModulesLocationPaths[i] + "/" + p.Name + " [PhysioVR]/" + p.Name + "_Data/Resources/info.info" ;
                     
                     bool fileExist = (File.Exists(packagePath) && File.Exists(infoPath)) || (File.Exists(packagePath_PIC) && File.Exists(infoPath_PIC)) ? true : false;
 

@@ -173,8 +173,8 @@ namespace Interface {
 									string f_exe = InterfaceManager.singleton.sceneScript.GPManager.GlobalSettings.ModulesLocationPaths[i] + "/" + package.Name + "/" + package.Name + ".exe";
 									string f_exe_physio = InterfaceManager.singleton.sceneScript.GPManager.GlobalSettings.ModulesLocationPaths[i] + "/" + package.Name + " [PhysioVR]/" + package.Name + ".exe";
 
-									string f_info = InterfaceManager.singleton.sceneScript.GPManager.GlobalSettings.ModulesLocationPaths[i] + "/" + package.Name + "/" + package.Name + "_DATA/Resources/info.info";
-									string f_info_physio = InterfaceManager.singleton.sceneScript.GPManager.GlobalSettings.ModulesLocationPaths[i] + "/" + package.Name + " [PhysioVR]/" + package.Name + "_DATA/Resources/info.info";
+									string f_info = InterfaceManager.singleton.sceneScript.GPManager.GlobalSettings.ModulesLocationPaths[i] + "/" + package.Name + "/" + package.Name + "_Data/Resources/info.info";
+									string f_info_physio = InterfaceManager.singleton.sceneScript.GPManager.GlobalSettings.ModulesLocationPaths[i] + "/" + package.Name + " [PhysioVR]/" + package.Name + "_Data/Resources/info.info";
 									isInstalled = isInstalled || can.GetComponent<LaunchModule>().isInstalled || ((File.Exists(f_exe) && File.Exists(f_info)) || (File.Exists(f_exe_physio) && File.Exists(f_info_physio)));
 								}
 								can.GetComponent<LaunchModule>().isInstalled = isInstalled;

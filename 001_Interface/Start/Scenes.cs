@@ -53,7 +53,7 @@ namespace Start
             new GameObject("Button_Logiciels").AddComponent<Toggle>();
             new GameObject("InputField_PatientSearching").AddComponent<InputField>();
 
-            GameObject chartPanel = Child(canvas, "ChartPanel");
+            GameObject chartPanel = Child(canvas, "choiceGraphPanel");
             BuildChartPanel(chartPanel, true);
             AccountSettings account = Add<AccountSettings>(Child(canvas, "AccountSettings"));
             AddPatient addPatient = Add<AddPatient>(Child(canvas, "AddPatient"));
@@ -160,6 +160,9 @@ namespace Start
             Add<CSVCreator>(panel, register);
             Add<PDFCreator>(panel, register);
             Add<ExportationManager>(panel, register);
+            // Input values are shown, output values not, until the user swaps them.
+            At(panel, "ModulePropertiesButtonContainer/InputButton").AddComponent<Toggle>().isOn = true;
+            At(panel, "ModulePropertiesButtonContainer/OutputButton").AddComponent<Toggle>();
 
             // GraphManager shows the graph whose type is chosen; slots 1 and 5 are the two VOLUME graphs.
             Type[] graphTypes = { typeof(Graph_Histogram), typeof(Graph_HorizontalHistogram), typeof(Graph_Line), typeof(Graph_Pie), typeof(Graph_Radar), typeof(Graph_VVS) };

@@ -397,6 +397,27 @@ public class ChartPanelScript : MonoBehaviour
 
     private void _RefreshChartTypeScrollView(AModule module)
     {
+        // One item per chart type the module offers; the type of the practitioner's preset for the
+        // module, else the first, is selected.
+        Transform content = transform.Find("ChartTypeScrollView/Viewport/Content");
+        for (int i = content.childCount - 1; i >= 0; --i)
+        {
+            GameObject item = content.GetChild(i).gameObject;
+            item.transform.parent = null;
+            Destroy(item);
+        }
+        _CurrentChartTypeGO = null;
+
+        Preset modulePreset = SceneScript.GPManager.CurrentPractionner.UserPresets.ContainsKey(module.Id) ? SceneScript.GPManager.CurrentPractionner.UserPresets[module.Id] : null;
+        foreach (AModule.GraphType graphType in module.GraphTypes.Where(x => _GraphTypesToStringScrollObjs.ContainsKey(x)))
+        {
+            GameObject item = Instantiate(Resources.Load("Prefabs/TextItemChart"), content) as GameObject;
+            item.name = _StringToGraphTypes.First(x => x.Value == graphType).Key;
+            item.transform.Find("Text").gameObject.GetComponent<TextMeshProUGUI>().text = item.name;
+            item.AddComponent<MouseEventsAction>().AssignDelegateOnPointerClick(delegate (object obj) { _OnChartTypeClick(item); return 0; });
+            if (_CurrentChartTypeGO == null && (modulePreset == null || modulePreset.GraphType == graphType))
+                _OnChartTypeClick(item);
+        }
     }
 
     private void _RefreshModulePropertiesScrollView(AModule module)

@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Interface;
+using UnityEngine;
+using Xunit;
+
+public class ChartTests
+{
+    /// <summary>
+    /// A logged-in practitioner whose selected patient has two recorded sessions of the module,
+    /// with the chart panel open on that module and both sessions ticked.
+    /// </summary>
+    static LauncherRun ChartPanel()
+    {
+        LauncherRun run = new LauncherRun();
+        foreach (string folder in new[] { "Practionners", "Patients", "Sessions" })
+            Directory.CreateDirectory(run.GPData + "/" + folder);
+        Patient patient = new Patient(new UserInformations("Durand", "Hélène"), new DateTime(1975, 4, 12), "", null, "Vertige", Gender.WOMAN, null, "", "");
+        double[][] values = { new[] { 1.1, 33.0 }, new[] { 1.21, 66.0 } };
+        for (int i = 0; i < 2; i++)
+        {
+            SettingsManager output = new SettingsManager();
+            output.SessionParametersManager.AddParameter("Vitesse", new AParameter(new Dictionary<string, string> { { "French", "Vitesse" }, { "English", "Speed" } }, values[i][0], true, AParameter.Type.OUTPARAMETER, " m/s"));
+            output.SessionParametersManager.AddParameter("Score", new AParameter(new Dictionary<string, string> { { "French", "Score" }, { "English", "Score" } }, values[i][1], true, AParameter.Type.RESULTPARAMETER));
+            Session session = new Session("balance-training", new DateTime(2026, 3, 1 + i, 10, 0, 0), new DateTime(2026, 3, 1 + i, 10, 5, 0), "", patient.Id, null, output);
+            patient.SessionsID.Add(session.Id);
+            CommunicationManager.ExportClass(run.GPData + "/Sessions/" + session.Id + ".json", session);
+        }
+        Practionner practionner = new Practionner(new UserInformations("Martin", "Paul"), "", DateTime.Now, null, "", "", "", null, new List<string> { patient.Id }, "", "", null, null);
+        CommunicationManager.ExportClass(run.GPData + "/Practionners/Paul.Martin;" + practionner.Id + ".json", practionner, true);
+        CommunicationManager.ExportClass(run.GPData + "/Patients/Hélène.Durand;" + patient.Id + ".json", patient, true);
+
+        run.Start();
+        run.Do("set SceneScript.Level0Container/LoginPanel/PractionnerListDropdown/InputField Paul Martin", "call SceneScript.ConnectDisconnectPractionnerButtonActions",
+            "set InterfaceManager.patientSearchBar Dur", "call InterfaceManager.SelectPatient InterfaceManager.patientSearchBar");
+        run.Until(() => run.Manager.SessionManager.Sessions.Count == 2);
+        // The session list sorts the sessions newest first; then the panel opens.
+        run.Do("wait 1.5", "set InterfaceManager.panel_choice/#1 true");
+        // The panel takes the sessions loaded for the patient at its next refresh.
+        ChartPanelScript panel = UnityEngine.Object.FindObjectOfType<ChartPanelScript>();
+        run.Until(() => !panel._needRefreshModules && !panel._needRefreshSessions);
+        run.Do("call InterfaceManager.graph_modulesContent/#0:MouseEventsAction.OnPointerClick",
+            "set InterfaceManager.graph_sessionContent/#0 true", "set InterfaceManager.graph_sessionContent/#1 true", "frames 2",
+            "set LoadParams.content/#0 true", "set LoadParams.content/#1 true", "frames 1");
+        return run;
+    }
+
+    static string Capture(LauncherRun run, string dialogAnswer, params string[] actions)
+    {
+        TextReader input = Console.In;
+        TextWriter output = Console.Out;
+        StringWriter captured = new StringWriter();
+        Console.SetIn(new StringReader(dialogAnswer + Environment.NewLine));
+        Console.SetOut(captured);
+        try
+        {
+            run.Do(actions);
+            run.Do("frames 3");
+        }
+        finally
+        {
+            Console.SetIn(input);
+            Console.SetOut(output);
+        }
+        return captured.ToString();
+    }
+
+    [Fact]
+    public void TheChartPanelPlotsTheTickedSessions()
+    {
+        LauncherRun run = ChartPanel();
+        string histogram = run.Show("InterfaceManager.choiceGraphPanel/Graphs/Graph_Histogram/content");
+        Assert.Equal(new[] { "Speed ( m/s)", "Score" }, histogram.Split('\n').Where(l => l.Contains("prefab_text(Clone)")).Select(l => l.Split('"')[1]));
+        Assert.Equal(new[] { "1.21 m/s", "1.10 m/s", "66", "33" }, histogram.Split('\n').Where(l => l.Contains("Child0 text=")).Select(l => l.Split('"')[1]));
+        Assert.Equal(new[] { "02/03/2026 10:00", "01/03/2026 10:00" }, run.Show("InterfaceManager.choiceGraphPanel/Legend/content").Split('\n').Where(l => l.Contains("UI_text")).Select(l => l.Split('"')[1]));
+
+        run.Do("set PanelGraph.dropdown_types 1", "frames 1");
+        GraphManager graphs = UnityEngine.Object.FindObjectOfType<GraphManager>();
+        Assert.Equal(AModule.GraphType.LINECHART, graphs.type);
+        Assert.Equal(new[] { "Graph_Line" }, graphs.graphs.Where(g => g.activeSelf).Select(g => g.name));
+        Assert.Equal(new[] { "Speed ( m/s)", "Score" }, run.Show("InterfaceManager.choiceGraphPanel/Legend/content").Split('\n').Where(l => l.Contains("UI_text")).Select(l => l.Split('"')[1]));
+    }
+
+    [Fact]
+    public void APresetIsSavedInThePractitionerFileAndReset()
+    {
+        LauncherRun run = ChartPanel();
+        run.Do("set InterfaceManager.choiceGraphPanel/ModulePropertiesButtonContainer/OutputButton true",
+            "call ChartPanelScript.SwapToggleColors InterfaceManager.choiceGraphPanel/ModulePropertiesButtonContainer/OutputButton",
+            "call ChartPanelScript.SwapGraphMode InterfaceManager.choiceGraphPanel/CustomizableGraphPresetButton",
+            "call ChartPanelScript.SaveDefaultUserPreset");
+        Func<Practionner> saved = () => (Practionner)CommunicationManager.ImportClass(Directory.GetFiles(run.GPData + "/Practionners").Single(), typeof(Practionner), true);
+        Preset preset = saved().UserPresets["balance-training"];
+        Assert.True(preset.DisplayOutputValues);
+        Assert.Equal(AModule.GraphType.HISTOGRAM, preset.GraphType);
+        Assert.Contains("(inactive)", run.Show("InterfaceManager.choiceGraphPanel/SaveDefaultGraphPresetButton"));
+
+        run.Do("call ChartPanelScript.ResetDefaultPreset");
+        Assert.Empty(saved().UserPresets);
+        Assert.Contains("isOn=False", run.Show("InterfaceManager.choiceGraphPanel/ModulePropertiesButtonContainer/OutputButton"));
+    }
+
+    [Fact]
+    public void TheTickedValuesAreExportedAsCsvAndACancelWritesNothing()
+    {
+        LauncherRun run = ChartPanel();
+        string csv = run.Folder + "/report.csv";
+        string printed = Capture(run, csv, "call ChartPanelScript.StartSaveCSV");
+        Assert.Equal(new[] { ",02/03/2026 10:00,01/03/2026 10:00", "Speed,1.21,1.1", "Score,66,33" }, File.ReadAllLines(csv).Where(l => l != string.Empty));
+        Assert.Contains("OpenURL: " + csv, printed);
+
+        run.Do("set ExportationManager.CSVType 0");
+        Capture(run, csv, "call ChartPanelScript.StartSaveCSV");
+        Assert.Equal("Speed;1.21;1.1", File.ReadAllLines(csv)[1]);
+
+        File.Delete(csv);
+        Capture(run, string.Empty, "call ChartPanelScript.StartSaveCSV");
+        Assert.False(File.Exists(csv));
+    }
+
+    [Fact]
+    public void APdfReportHoldsThePeopleTheModuleAndTheValues()
+    {
+        LauncherRun run = ChartPanel();
+        string pdf = run.Folder + "/report.pdf";
+        string printed = Capture(run, pdf, "call ChartPanelScript.StartSaveReporting");
+        Assert.Contains("OpenURL: " + pdf, printed);
+
+        Process pdftotext = Process.Start(new ProcessStartInfo("pdftotext", "-layout \"" + pdf + "\" -") { RedirectStandardOutput = true });
+        string text = pdftotext.StandardOutput.ReadToEnd();
+        pdftotext.WaitForExit();
+        foreach (string expected in new[] { "Paul Martin", "Hélène Durand", "12/04/1975", "Balance training", "Speed", "Score", "01/03/2026 10:00", "1.1 m/s", "1.2 m/s", "66" })
+            Assert.Contains(expected, text);
+    }
+}

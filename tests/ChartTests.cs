@@ -48,26 +48,6 @@ public class ChartTests
         return run;
     }
 
-    static string Capture(LauncherRun run, string dialogAnswer, params string[] actions)
-    {
-        TextReader input = Console.In;
-        TextWriter output = Console.Out;
-        StringWriter captured = new StringWriter();
-        Console.SetIn(new StringReader(dialogAnswer + Environment.NewLine));
-        Console.SetOut(captured);
-        try
-        {
-            run.Do(actions);
-            run.Do("frames 3");
-        }
-        finally
-        {
-            Console.SetIn(input);
-            Console.SetOut(output);
-        }
-        return captured.ToString();
-    }
-
     [Fact]
     public void TheChartPanelPlotsTheTickedSessions()
     {
@@ -108,16 +88,16 @@ public class ChartTests
     {
         LauncherRun run = ChartPanel();
         string csv = run.Folder + "/report.csv";
-        string printed = Capture(run, csv, "call ChartPanelScript.StartSaveCSV");
+        string printed = run.Answering(csv, "call ChartPanelScript.StartSaveCSV");
         Assert.Equal(new[] { ",02/03/2026 10:00,01/03/2026 10:00", "Speed,1.21,1.1", "Score,66,33" }, File.ReadAllLines(csv).Where(l => l != string.Empty));
         Assert.Contains("OpenURL: " + csv, printed);
 
         run.Do("set ExportationManager.CSVType 0");
-        Capture(run, csv, "call ChartPanelScript.StartSaveCSV");
+        run.Answering(csv, "call ChartPanelScript.StartSaveCSV");
         Assert.Equal("Speed;1.21;1.1", File.ReadAllLines(csv)[1]);
 
         File.Delete(csv);
-        Capture(run, string.Empty, "call ChartPanelScript.StartSaveCSV");
+        run.Answering(string.Empty, "call ChartPanelScript.StartSaveCSV");
         Assert.False(File.Exists(csv));
     }
 
@@ -126,7 +106,7 @@ public class ChartTests
     {
         LauncherRun run = ChartPanel();
         string pdf = run.Folder + "/report.pdf";
-        string printed = Capture(run, pdf, "call ChartPanelScript.StartSaveReporting");
+        string printed = run.Answering(pdf, "call ChartPanelScript.StartSaveReporting");
         Assert.Contains("OpenURL: " + pdf, printed);
 
         Process pdftotext = Process.Start(new ProcessStartInfo("pdftotext", "-layout \"" + pdf + "\" -") { RedirectStandardOutput = true });

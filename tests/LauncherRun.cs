@@ -88,6 +88,37 @@ class LauncherRun
         return Manager.SessionManager.Sessions[0];
     }
 
+    /// <summary>Lays out the MdbToTxt program as the launcher runs it: Extractor/MdbToTxt.exe under folder.</summary>
+    public static string InstallExtractor(string folder)
+    {
+        string extractor = Directory.CreateDirectory(Path.Combine(folder, "Extractor")).FullName;
+        foreach (string file in new[] { "MdbToTxt.dll", "MdbToTxt.runtimeconfig.json", "MdbToTxt.deps.json", "OleDb.dll" })
+            File.Copy(Path.Combine(AppContext.BaseDirectory, file), Path.Combine(extractor, file), true);
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "MdbToTxt"), Path.Combine(extractor, "MdbToTxt.exe"), true);
+        return extractor;
+    }
+
+    /// <summary>Runs the actions with the dialogs answering dialogAnswer; returns what was printed.</summary>
+    public string Answering(string dialogAnswer, params string[] actions)
+    {
+        TextReader input = Console.In;
+        TextWriter output = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetIn(new StringReader(dialogAnswer + Environment.NewLine));
+        Console.SetOut(printed);
+        try
+        {
+            Do(actions);
+            Do("frames 3");
+        }
+        finally
+        {
+            Console.SetIn(input);
+            Console.SetOut(output);
+        }
+        return printed.ToString();
+    }
+
     public string Show(string target)
     {
         return Commands.Show(Commands.Resolve(target), string.Empty);

@@ -9,16 +9,14 @@ public class MdbToTxtTests
 {
     static readonly string SampleDb = Path.Combine(AppContext.BaseDirectory, "data", "gpv1_sample.mdb");
 
-    // Copies the built program into its own folder and runs it as the launcher does: input.txt
-    // beside it, written with WriteLine.
+    // Runs the program laid out as the launcher runs it, with input.txt beside it written with
+    // WriteLine.
     static string RunExtractor(string databasePath)
     {
-        string dir = Directory.CreateTempSubdirectory("mdbtotxt").FullName;
-        foreach (string file in new[] { "MdbToTxt.dll", "MdbToTxt.runtimeconfig.json", "OleDb.dll" })
-            File.Copy(Path.Combine(AppContext.BaseDirectory, file), Path.Combine(dir, file));
+        string dir = LauncherRun.InstallExtractor(Directory.CreateTempSubdirectory("mdbtotxt").FullName);
         using (StreamWriter input = new StreamWriter(Path.Combine(dir, "input.txt"), false, Encoding.GetEncoding(1252)))
             input.WriteLine(databasePath);
-        using (Process process = Process.Start(new ProcessStartInfo("dotnet", "MdbToTxt.dll") { WorkingDirectory = dir, RedirectStandardOutput = true }))
+        using (Process process = Process.Start(new ProcessStartInfo(Path.Combine(dir, "MdbToTxt.exe")) { RedirectStandardOutput = true }))
         {
             process.StandardOutput.ReadToEnd();
             process.WaitForExit();

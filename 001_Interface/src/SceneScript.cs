@@ -2431,7 +2431,7 @@ public class SceneScript : MonoBehaviour
         bool verbose = false;
 
         string mdbFilePath = Interface.InterfaceManager.singleton.inputfield_patients.GetComponent<TMP_InputField>().text;
-        string mdbExtractorPath = "Extractor\\MdbToTxt.exe";
+        string mdbExtractorPath = "Extractor/MdbToTxt.exe";
 
         List<Dictionary<string, string>> patientCSVData = null;
         List<Dictionary<string, string>> pathologyCSVData = null;
@@ -2442,26 +2442,26 @@ public class SceneScript : MonoBehaviour
 
         if (File.Exists(mdbFilePath) && File.Exists(mdbExtractorPath)) {
             if (verbose) Debug.Log("Start importing...");
-            StreamWriter writer = new StreamWriter("Extractor\\input.txt", false, Encoding.GetEncoding(1252));
+            StreamWriter writer = new StreamWriter("Extractor/input.txt", false, Encoding.GetEncoding(1252));
             writer.WriteLine(mdbFilePath);
             writer.Close();
 
             System.Diagnostics.Process.Start(mdbExtractorPath);
 
             System.DateTime start = DateTime.Now;
-            while (!File.Exists("Extractor\\output.txt") && (DateTime.Now - start).TotalSeconds < 120)
+            while (!File.Exists("Extractor/output.txt") && (DateTime.Now - start).TotalSeconds < 120)
                 yield return new WaitForSecondsRealtime(.2f);
 
-            if (File.Exists("Extractor\\output.txt")) {
+            if (File.Exists("Extractor/output.txt")) {
                 if (verbose) Debug.Log("output.txt...");
-                StreamReader reader = new StreamReader("Extractor\\output.txt", Encoding.GetEncoding(1252));
+                StreamReader reader = new StreamReader("Extractor/output.txt", Encoding.GetEncoding(1252));
                 patientCSVData = _ParseCSVFile(reader.ReadLine(), false);
                 pathologyCSVData = _ParseCSVFile(reader.ReadLine(), false);
                 doctorCSVData = _ParseCSVFile(reader.ReadLine(), false);
                 specialtyCSVData = _ParseCSVFile(reader.ReadLine(), false);
                 reader.Close();
 
-                reader = new StreamReader("Extractor\\output.txt", Encoding.GetEncoding(1252));
+                reader = new StreamReader("Extractor/output.txt", Encoding.GetEncoding(1252));
                 string line = string.Empty;
                 while ((line = reader.ReadLine()) != null) {
                     if (verbose) Debug.Log("Remove " + line);
@@ -2471,7 +2471,7 @@ public class SceneScript : MonoBehaviour
 
                 reader.Close();
             }
-            File.Delete("Extractor\\output.txt");
+            File.Delete("Extractor/output.txt");
 
             if (verbose) Debug.Log("Pathologies : ");
             foreach (Dictionary<string, string> dic in pathologyCSVData) {

@@ -55,7 +55,7 @@ public class ChartTests
         string histogram = run.Show("InterfaceManager.choiceGraphPanel/Graphs/Graph_Histogram/content");
         Assert.Equal(new[] { "Speed ( m/s)", "Score" }, histogram.Split('\n').Where(l => l.Contains("prefab_text(Clone)")).Select(l => l.Split('"')[1]));
         Assert.Equal(new[] { "1.21 m/s", "1.10 m/s", "66", "33" }, histogram.Split('\n').Where(l => l.Contains("Child0 text=")).Select(l => l.Split('"')[1]));
-        Assert.Equal(new[] { "02/03/2026 10:00", "01/03/2026 10:00" }, run.Show("InterfaceManager.choiceGraphPanel/Legend/content").Split('\n').Where(l => l.Contains("UI_text")).Select(l => l.Split('"')[1]));
+        Assert.Equal(new[] { "03/02/2026 10:00", "03/01/2026 10:00" }, run.Show("InterfaceManager.choiceGraphPanel/Legend/content").Split('\n').Where(l => l.Contains("UI_text")).Select(l => l.Split('"')[1]));
 
         run.Do("set PanelGraph.dropdown_types 1", "frames 1");
         GraphManager graphs = UnityEngine.Object.FindObjectOfType<GraphManager>();
@@ -89,7 +89,7 @@ public class ChartTests
         LauncherRun run = ChartPanel();
         string csv = run.Folder + "/report.csv";
         string printed = run.Answering(csv, "call ChartPanelScript.StartSaveCSV");
-        Assert.Equal(new[] { ",02/03/2026 10:00,01/03/2026 10:00", "Speed,1.21,1.1", "Score,66,33" }, File.ReadAllLines(csv).Where(l => l != string.Empty));
+        Assert.Equal(new[] { ",03/02/2026 10:00,03/01/2026 10:00", "Speed,1.21,1.1", "Score,66,33" }, File.ReadAllLines(csv).Where(l => l != string.Empty));
         Assert.Contains("OpenURL: " + csv, printed);
 
         run.Do("set ExportationManager.CSVType 0");
@@ -112,7 +112,7 @@ public class ChartTests
         Process pdftotext = Process.Start(new ProcessStartInfo("pdftotext", "-layout \"" + pdf + "\" -") { RedirectStandardOutput = true });
         string text = pdftotext.StandardOutput.ReadToEnd();
         pdftotext.WaitForExit();
-        foreach (string expected in new[] { "Paul Martin", "Hélène Durand", "12/04/1975", "Balance training", "Speed", "Score", "01/03/2026 10:00", "1.1 m/s", "1.2 m/s", "66" })
+        foreach (string expected in new[] { "Paul Martin", "Hélène Durand", "04/12/1975", "Balance training", "Speed", "Score", "03/01/2026 10:00", "1.1 m/s", "1.2 m/s", "66" })
             Assert.Contains(expected, text);
     }
 }

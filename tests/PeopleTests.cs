@@ -99,7 +99,7 @@ public class PeopleTests
         I2.Loc.LocalizationManager.CurrentLanguage = "French";
         run.Do("set AddDoctor.inputField_LastName Bérard", "set AddDoctor.inputField_FirstName Stéphane", "call AddDoctor.AddNewDoctor",
             "set AddPatient true", "set AddPatient.inputField_LastName Lefèvre", "set AddPatient.inputField_FirstName François",
-            "set AddPatient.inputField_BirthDate 30/11/1962", "set AddPatient.dropdown_gender 1", "set AddPatient.inputField_secu 162116938765432",
+            "set AddPatient.inputField_BirthDate 11/30/1962", "set AddPatient.dropdown_gender 1", "set AddPatient.inputField_secu 162116938765432",
             "set AddPatient.pathologieSearch Névrite vestibulaire", "set AddPatient.doctorSearchBar Bérard", "call AddPatient.AddNewPatient",
             "set AddPatient true", "call AddPatient.ResetPanel", "set AddPatient.inputField_FirstName Sans Nom", "call AddPatient.AddNewPatient");
         Patient added = Read<Patient>(run, "Patients", "François.Lefèvre");

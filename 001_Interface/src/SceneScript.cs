@@ -2718,6 +2718,9 @@ public class SceneScript : MonoBehaviour
     // Update is called once per frame
     private void Update()
     {
+        if (_ListingNeedUpdate)
+            _LoadCategoryListingImages();
+
         if (_OldScreenSize.x != Screen.width || _OldScreenSize.y != Screen.height) {
             ModuleScrollView.SetActive(false);
             _OldScreenSize = new Vector2(Screen.width, Screen.height);

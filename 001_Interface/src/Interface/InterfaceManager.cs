@@ -144,6 +144,7 @@ namespace Interface
 		{
 			_cps = singleton.choiceGraphPanel.GetComponent<ChartPanelScript>();
 			languageDropdown.value = I2.Loc.LocalizationManager.CurrentLanguage == "French" ? 0 : 1;
+			dateFormatDropdown.value = sceneScript.GPManager.GlobalSettings.dateFormatIndex;
 		}
 
 		// Update is called once per frame

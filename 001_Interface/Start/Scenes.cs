@@ -188,10 +188,11 @@ namespace Start
             UpdateManager manager = Add<UpdateManager>(root);
             manager.URL = url;
             manager.downloadingPath = downloadingPath;
-            manager.prefabElement = new GameObject("UpdateItem").AddComponent<UpdateItem>().gameObject;
-            manager.prefabElement.SetActive(false);
+            manager.prefabElement = (GameObject)Resources.Load("Prefabs/UpdateItem");
+            Add<UpdateItem>(manager.prefabElement, false);
             Options(Child(root, "CancelDropdown").AddComponent<Dropdown>(), "1 jour", "7 jours");
             FillAll();
+            manager.prefabElement.GetComponent<UpdateItem>().toggle_isActive.isOn = true;
             AwakenAll();
         }
 

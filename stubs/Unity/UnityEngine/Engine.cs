@@ -18,6 +18,7 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo> _messages = new Dictionary<(Type, string), MethodInfo>();
         internal static readonly Stopwatch Clock = Stopwatch.StartNew();
         private static bool _inFrame;
+        private static bool _quitSent;
 
         /// <summary>Destroys every object of the scene and forgets the coroutines, for a new scene.</summary>
         public static void Reset()
@@ -29,6 +30,7 @@ namespace UnityEngine
             _coroutines = new List<Coroutine>();
             _toDestroy.Clear();
             Application.isQuitting = false;
+            _quitSent = false;
             Time.frameCount = 0;
         }
 
@@ -216,9 +218,12 @@ namespace UnityEngine
                 DestroyNow(obj);
             _toDestroy.Clear();
             _inFrame = false;
-            if (Application.isQuitting)
+            if (Application.isQuitting && !_quitSent)
+            {
+                _quitSent = true;
                 foreach (Behaviour b in LiveBehaviours())
                     Send(b, "OnApplicationQuit");
+            }
         }
 
         private static bool IsLive(Behaviour b)

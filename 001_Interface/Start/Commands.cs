@@ -137,15 +137,10 @@ namespace Start
                 multipleChoice.Options[int.Parse(value)].Selected = !multipleChoice.Options[int.Parse(value)].Selected;
             else if (multiple != null)
                 multiple.ToggleOption(int.Parse(value));
-            else if (target.GetComponents<InputField>().Any())
+            else if (target.GetComponents<TextFieldBase>().Any())
             {
-                target.GetComponents<InputField>()[0].text = value;
-                target.GetComponents<InputField>()[0].onEndEdit.Invoke(value);
-            }
-            else if (target.GetComponents<TMP_InputField>().Any())
-            {
-                target.GetComponents<TMP_InputField>()[0].text = value;
-                target.GetComponents<TMP_InputField>()[0].onEndEdit.Invoke(value);
+                target.GetComponents<TextFieldBase>()[0].text = value;
+                target.GetComponents<TextFieldBase>()[0].onEndEdit.Invoke(value);
             }
             else if (target.GetComponents<Dropdown>().Any())
                 target.GetComponents<Dropdown>()[0].value = int.Parse(value);
@@ -236,8 +231,7 @@ namespace Start
             {
                 if (c is Text) text.Append(" text=\"" + ((Text)c).text + "\"");
                 if (c is TMP_Text) text.Append(" text=\"" + ((TMP_Text)c).text + "\"");
-                if (c is InputField) text.Append(" input=\"" + ((InputField)c).text + "\"");
-                if (c is TMP_InputField) text.Append(" input=\"" + ((TMP_InputField)c).text + "\"");
+                if (c is TextFieldBase) text.Append(" input=\"" + ((TextFieldBase)c).text + "\"");
                 if (c is Toggle) text.Append(" isOn=" + ((Toggle)c).isOn);
                 if (c is Slider) text.Append(" value=" + ((Slider)c).value);
                 if (c is Dropdown) text.Append(" value=" + ((Dropdown)c).value + " options=[" + string.Join("|", ((Dropdown)c).options.Select(o => o.text)) + "]");

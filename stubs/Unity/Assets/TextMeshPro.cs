@@ -1,9 +1,8 @@
 // Stand-in for TextMeshPro (TMPro): texts, input fields and dropdowns keep their state and raise
-// their events when the value changes, as UnityEngine.UI's do.
+// their events when the value changes, as UnityEngine.UI's do (and through the same bases).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace TMPro
@@ -18,39 +17,11 @@ namespace TMPro
     {
     }
 
-    public class TMP_InputField : Selectable
+    public class TMP_InputField : TextFieldBase
     {
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
-        public bool readOnly;
-        public int caretPosition;
-        private string _text = string.Empty;
-
-        public string text
-        {
-            get { return _text; }
-            set
-            {
-                value = value ?? string.Empty;
-                if (_text == value)
-                    return;
-                _text = value;
-                onValueChanged.Invoke(value);
-            }
-        }
     }
 
-    public class TMP_Dropdown : Selectable
+    public class TMP_Dropdown : DropdownBase<TMP_Dropdown.OptionData>
     {
         [Serializable]
         public class OptionData
@@ -68,44 +39,17 @@ namespace TMPro
             }
         }
 
-        [Serializable]
-        public class DropdownEvent : UnityEvent<int>
-        {
-        }
-
-        public DropdownEvent onValueChanged = new DropdownEvent();
-        public List<OptionData> options = new List<OptionData>();
         public TMP_Text captionText;
-        private int _value;
 
-        /// <summary>As in the engine, a value is kept within the options, and none is set without options.</summary>
-        public int value
+        protected override OptionData NewOption(string text)
         {
-            get { return _value; }
-            set
-            {
-                if (options.Count == 0)
-                    return;
-                value = Mathf.Clamp(value, 0, options.Count - 1);
-                if (_value == value)
-                    return;
-                _value = value;
-                if (captionText != null)
-                    captionText.text = options[value].text;
-                onValueChanged.Invoke(value);
-            }
+            return new OptionData(text);
         }
 
-        public void ClearOptions()
+        protected override void ShowCaption()
         {
-            options.Clear();
-            _value = 0;
-        }
-
-        public void AddOptions(List<string> texts)
-        {
-            foreach (string t in texts)
-                options.Add(new OptionData(t));
+            if (captionText != null)
+                captionText.text = options[value].text;
         }
     }
 }

@@ -129,24 +129,13 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable
+    /// <summary>What the engine's text fields (InputField, TMPro's TMP_InputField) have in common.</summary>
+    public abstract class TextFieldBase : Selectable
     {
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
+        public UnityEvent<string> onValueChanged = new UnityEvent<string>();
+        public UnityEvent<string> onEndEdit = new UnityEvent<string>();
         public bool readOnly;
         public int caretPosition;
-        public int selectionAnchorPosition;
-        public int selectionFocusPosition;
         private string _text = string.Empty;
 
         public string text
@@ -163,7 +152,54 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Dropdown : Selectable
+    public class InputField : TextFieldBase
+    {
+        public int selectionAnchorPosition;
+        public int selectionFocusPosition;
+    }
+
+    /// <summary>What the engine's dropdowns (Dropdown, TMPro's TMP_Dropdown) have in common.</summary>
+    public abstract class DropdownBase<TOption> : Selectable
+    {
+        public UnityEvent<int> onValueChanged = new UnityEvent<int>();
+        public List<TOption> options = new List<TOption>();
+        private int _value;
+
+        /// <summary>As in the engine, a value is kept within the options, and none is set without options.</summary>
+        public int value
+        {
+            get { return _value; }
+            set
+            {
+                if (options.Count == 0)
+                    return;
+                value = Mathf.Clamp(value, 0, options.Count - 1);
+                if (_value == value)
+                    return;
+                _value = value;
+                ShowCaption();
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        public void ClearOptions()
+        {
+            options.Clear();
+            _value = 0;
+        }
+
+        public void AddOptions(List<string> texts)
+        {
+            foreach (string t in texts)
+                options.Add(NewOption(t));
+        }
+
+        protected abstract TOption NewOption(string text);
+
+        protected abstract void ShowCaption();
+    }
+
+    public class Dropdown : DropdownBase<Dropdown.OptionData>
     {
         [Serializable]
         public class OptionData
@@ -181,44 +217,17 @@ namespace UnityEngine.UI
             }
         }
 
-        [Serializable]
-        public class DropdownEvent : UnityEvent<int>
-        {
-        }
-
-        public DropdownEvent onValueChanged = new DropdownEvent();
-        public List<OptionData> options = new List<OptionData>();
         public Text captionText;
-        private int _value;
 
-        /// <summary>As in the engine, a value is kept within the options, and none is set without options.</summary>
-        public int value
+        protected override OptionData NewOption(string text)
         {
-            get { return _value; }
-            set
-            {
-                if (options.Count == 0)
-                    return;
-                value = Mathf.Clamp(value, 0, options.Count - 1);
-                if (_value == value)
-                    return;
-                _value = value;
-                if (captionText != null)
-                    captionText.text = options[value].text;
-                onValueChanged.Invoke(value);
-            }
+            return new OptionData(text);
         }
 
-        public void ClearOptions()
+        protected override void ShowCaption()
         {
-            options.Clear();
-            _value = 0;
-        }
-
-        public void AddOptions(List<string> texts)
-        {
-            foreach (string t in texts)
-                options.Add(new OptionData(t));
+            if (captionText != null)
+                captionText.text = options[value].text;
         }
 
         public void RefreshShownValue()

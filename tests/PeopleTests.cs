@@ -43,6 +43,12 @@ public class PeopleTests
         run.Do("call InterfaceManager.LogOut");
         Assert.Null(run.Manager.CurrentPractionner);
 
+        run.Do("set Canvas/PractitionerSearch/inputField Mar", "call Canvas/PractitionerSearch:inputDropDown.Select Canvas/PractitionerSearch/content/#0",
+            "set SceneScript.PasswordPopup/LoginPasswordInput secret", "call SceneScript.CheckCurrentPractionnerPassword");
+        Assert.Equal(saved.Id, run.Manager.CurrentPractionner.Id);
+        run.Do("call SceneScript.DisconnectPractionner");
+        Assert.Null(run.Manager.CurrentPractionner);
+
         run.Start();
         Assert.Contains("input=\"Paul Martin\"", run.Show("SceneScript.Level0Container/LoginPanel/PractionnerListDropdown"));
         Assert.Contains("isOn=True", run.Show("SceneScript.Level0Container/LoginPanel/RememberMeToggle"));

@@ -12,7 +12,7 @@ public class ModuleTests
         LauncherRun run = new LauncherRun().Start();
         LauncherRun.InstallModule(run.Folder + "/modules", "1.0.0");
         run.WithPatient(run.Folder + "/modules");
-        LaunchModule card = Object.FindObjectOfType<LauncherPanel>().content.GetComponentInChildren<LaunchModule>();
+        LaunchModule card = Object.FindObjectOfType<LaunchModule>();
         Assert.True(card.isInstalled);
         Assert.Contains("Balance training", run.Show("LauncherPanel.content"));
         Assert.Single(card.GetTemplatesList());
@@ -24,7 +24,7 @@ public class ModuleTests
 
         Directory.Delete(run.Folder + "/modules", true);
         run.Do("call LauncherPanel.Refresh", "frames 2");
-        Assert.False(Object.FindObjectOfType<LauncherPanel>().content.GetComponentInChildren<LaunchModule>().isInstalled);
+        Assert.False(Object.FindObjectOfType<LaunchModule>().isInstalled);
     }
 
     [Fact]

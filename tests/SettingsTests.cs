@@ -28,7 +28,7 @@ public class SettingsTests
         run.Do("set SceneScript.CreatePractionnerPanel/Body/PractionnerLastName/Field Martin",
             "call SceneScript.CreatePractionnerFromValuesEntered SceneScript.CreatePractionnerPanel", "set InterfaceManager.panel_softwares true", "frames 2");
         Assert.Contains("Entraînement à l'équilibre", run.Show("LauncherPanel.content"));
-        Assert.True(Object.FindObjectOfType<LauncherPanel>().content.GetComponentInChildren<LaunchModule>().isInstalled);
+        Assert.True(Object.FindObjectOfType<LaunchModule>().isInstalled);
     }
 
     [Fact]

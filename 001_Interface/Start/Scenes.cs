@@ -6,12 +6,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using ChartAndGraph;
-using ChartAndGraph.Legened;
 using Interface;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Start
@@ -67,7 +64,8 @@ namespace Start
             inputDropDown practitionerSearch = Add<inputDropDown>(Child(canvas, "PractitionerSearch"), false);
             inputDropDown patientSearch = Add<inputDropDown>(Child(canvas, "PatientSearch"), false);
 
-            // Objects the scripts reach by two ways must be the same object.
+            // Objects the scripts reach both by a field and by a path are one object, and the
+            // fields and fields' children the scene holds with a given component have it.
             sceneScript.Level0Container = Child(sceneScript.gameObject, "Level0Container");
             sceneScript.Level1Container = Child(sceneScript.gameObject, "Level1Container");
             sceneScript.PatientPanel = At(sceneScript.Level1Container, "PatientPanel");
@@ -100,9 +98,10 @@ namespace Start
             Options(manager.dateFormatDropdown, "dd/MM/yyyy", "MM/dd/yyyy");
             Options(manager.languageDropdown, "Français", "English");
             Options(manager.dropdown_GPversion.GetComponent<TMP_Dropdown>(), "GP V1");
-            Options(addPatient.dropdown_gender, "Inconnu", "Homme", "Femme", "Indéterminé");
-            Options(At(sceneScript.CreatePatientPanel, "Body/PatientGender/Dropdown").GetComponent<TMP_Dropdown>(), "Inconnu", "Homme", "Femme", "Indéterminé");
-            Options(At(sceneScript.EditPatientPopup, "EditPatientPanel/Body/PatientGender/Dropdown").GetComponent<TMP_Dropdown>(), "Inconnu", "Homme", "Femme", "Indéterminé");
+            string[] genders = { "Inconnu", "Homme", "Femme", "Indéterminé" };
+            Options(addPatient.dropdown_gender, genders);
+            Options(At(sceneScript.CreatePatientPanel, "Body/PatientGender/Dropdown").GetComponent<TMP_Dropdown>(), genders);
+            Options(At(sceneScript.EditPatientPopup, "EditPatientPanel/Body/PatientGender/Dropdown").GetComponent<TMP_Dropdown>(), genders);
             addPatient.inputField_BirthDate.inputs = Elements<InputField>(addPatient.inputField_BirthDate.gameObject, "inputs", 3);
             manager.toggles_launchChoice = Elements<Toggle>(manager.gameObject, "toggles_launchChoice", 3);
             manager.toggle_input = manager.toggles_launchChoice[0].gameObject;

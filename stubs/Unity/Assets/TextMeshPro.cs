@@ -27,7 +27,6 @@ namespace TMPro
         public class OptionData
         {
             public string text;
-            public Sprite image;
 
             public OptionData()
             {

@@ -2,13 +2,8 @@
 // interfaces. There is no pointer; the start's typed actions call the handlers instead.
 namespace UnityEngine.EventSystems
 {
-    public class BaseEventData
+    public class PointerEventData
     {
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public Vector2 position;
     }
 
     public interface IEventSystemHandler
@@ -42,7 +37,6 @@ namespace UnityEngine.EventSystems
                     _current = new GameObject("EventSystem").AddComponent<EventSystem>();
                 return _current;
             }
-            set { _current = value; }
         }
 
         public GameObject currentSelectedGameObject { get; private set; }

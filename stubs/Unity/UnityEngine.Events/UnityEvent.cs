@@ -10,12 +10,6 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        public void RemoveAllListeners()
-        {
-            Listeners().Clear();
-        }
-
-        internal abstract System.Collections.IList Listeners();
     }
 
     [Serializable]
@@ -28,20 +22,10 @@ namespace UnityEngine.Events
             _listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            _listeners.Remove(call);
-        }
-
         public void Invoke()
         {
             foreach (UnityAction listener in _listeners.ToArray())
                 listener();
-        }
-
-        internal override System.Collections.IList Listeners()
-        {
-            return _listeners;
         }
     }
 
@@ -55,20 +39,10 @@ namespace UnityEngine.Events
             _listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            _listeners.Remove(call);
-        }
-
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> listener in _listeners.ToArray())
                 listener(arg0);
-        }
-
-        internal override System.Collections.IList Listeners()
-        {
-            return _listeners;
         }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
     }
 
     public class MaskableGraphic : Graphic
@@ -19,20 +18,11 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
-        public bool preserveAspect;
-    }
-
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture;
     }
 
     public class Text : MaskableGraphic
     {
         public string text = string.Empty;
-        public int fontSize = 14;
-        public FontStyle fontStyle = FontStyle.Normal;
     }
 
     [Serializable]
@@ -41,7 +31,6 @@ namespace UnityEngine.UI
         public Color normalColor;
         public Color highlightedColor;
         public Color pressedColor;
-        public Color selectedColor;
         public Color disabledColor;
         public float colorMultiplier;
         public float fadeDuration;
@@ -55,7 +44,6 @@ namespace UnityEngine.UI
                     normalColor = Color.white,
                     highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
                     pressedColor = new Color(0.78f, 0.78f, 0.78f, 1f),
-                    selectedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
                     disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
                     colorMultiplier = 1f,
                     fadeDuration = 0.1f
@@ -205,7 +193,6 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public Sprite image;
 
             public OptionData()
             {
@@ -228,10 +215,6 @@ namespace UnityEngine.UI
         {
             if (captionText != null)
                 captionText.text = options[value].text;
-        }
-
-        public void RefreshShownValue()
-        {
         }
     }
 
@@ -261,13 +244,6 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ScrollRect : Behaviour
-    {
-        public RectTransform content;
-        public float verticalNormalizedPosition = 1f;
-        public float horizontalNormalizedPosition;
-    }
-
     public class AspectRatioFitter : Behaviour
     {
         public enum AspectMode
@@ -288,22 +264,8 @@ namespace UnityEngine.UI
         public RectOffset padding = new RectOffset();
     }
 
-    public class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    public class HorizontalLayoutGroup : LayoutGroup
     {
-        public float spacing;
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
-    public class GridLayoutGroup : LayoutGroup
-    {
-        public Vector2 cellSize = new Vector2(100, 100);
     }
 
     public class Outline : Behaviour

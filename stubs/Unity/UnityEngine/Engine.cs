@@ -262,13 +262,6 @@ namespace UnityEngine
                 coroutine.done = true;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in _coroutines)
-                if (c.owner == (object)owner && c.routine == routine)
-                    c.done = true;
-        }
-
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             if (owner == null)
@@ -290,7 +283,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private object _waitingFor;
         private int _frame;
@@ -299,7 +291,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.routine = routine;
             _stack.Push(routine);
         }
 

@@ -44,11 +44,6 @@ namespace UnityEngine
             return true;
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            return _pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        }
-
         public Color[] GetPixels()
         {
             return (Color[])_pixels.Clone();
@@ -77,30 +72,24 @@ namespace UnityEngine
     {
         public static RenderTexture active;
         public int antiAliasing = 1;
-        public int depth;
 
         public RenderTexture(int width, int height, int depth)
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
         }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : string.Empty };
+            return new Sprite { name = texture != null ? texture.name : string.Empty };
         }
     }
 
     public class Material : Object
     {
-        public Color color = Color.white;
     }
 
     public class Camera : Behaviour

@@ -71,12 +71,6 @@ namespace UnityEngine
                 Engine.ScheduleDestroy(obj);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj))
-                Engine.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
         }
@@ -167,8 +161,6 @@ namespace UnityEngine
             get { return this; }
         }
 
-        public string tag { get; set; } = "Untagged";
-
         public bool activeSelf
         {
             get { return _activeSelf; }
@@ -218,15 +210,6 @@ namespace UnityEngine
         public T[] GetComponents<T>()
         {
             return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            foreach (GameObject go in Engine.Subtree(this))
-                foreach (Component c in go.components)
-                    if (c is T && !c.destroyed)
-                        return (T)(object)c;
-            return default(T);
         }
 
         public T AddComponent<T>() where T : Component
@@ -285,11 +268,6 @@ namespace UnityEngine
             set { gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-        }
-
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
@@ -305,10 +283,6 @@ namespace UnityEngine
             return gameObject.GetComponents<T>();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return gameObject.GetComponentInChildren<T>();
-        }
     }
 
     public class Behaviour : Component
@@ -328,11 +302,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return _enabled && gameObject.activeInHierarchy; }
-        }
-
         internal bool awoken;
         internal bool started;
     }
@@ -349,19 +318,9 @@ namespace UnityEngine
             Engine.StopCoroutine(routine);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Engine.StopCoroutine(this, routine);
-        }
-
         public void StopAllCoroutines()
         {
             Engine.StopAllCoroutines(this);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 

@@ -8,8 +8,7 @@ namespace UnityEngine
     public enum SystemLanguage
     {
         English,
-        French,
-        Unknown
+        French
     }
 
     public static class Application
@@ -42,7 +41,6 @@ namespace UnityEngine
         {
             get { return time; }
         }
-        public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; internal set; }
 
         public static float realtimeSinceStartup
@@ -85,17 +83,7 @@ namespace UnityEngine
             Write("Warning: ", message);
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            Write("Warning: ", message);
-        }
-
         public static void LogError(object message)
-        {
-            Write("Error: ", message);
-        }
-
-        public static void LogError(object message, Object context)
         {
             Write("Error: ", message);
         }

@@ -11,18 +11,12 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition;
-        public Vector3 localScale = Vector3.one;
         public Vector3 eulerAngles;
 
         public Transform parent
         {
             get { return _parent; }
             set { SetParent(value); }
-        }
-
-        public Transform root
-        {
-            get { return _parent == null ? this : _parent.root; }
         }
 
         public Vector3 position
@@ -83,11 +77,6 @@ namespace UnityEngine
             return child.transform;
         }
 
-        public int GetSiblingIndex()
-        {
-            return _parent == null ? 0 : _parent.children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (_parent == null)
@@ -101,22 +90,9 @@ namespace UnityEngine
             SetSiblingIndex(int.MaxValue);
         }
 
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
         public void Rotate(Vector3 axis, float angle)
         {
             eulerAngles += axis * angle;
-        }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t._parent)
-                if (ReferenceEquals(t, other))
-                    return true;
-            return false;
         }
 
         public IEnumerator GetEnumerator()

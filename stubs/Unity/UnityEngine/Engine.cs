@@ -307,8 +307,6 @@ namespace UnityEngine
                 return Time.time >= ((WaitForSeconds)wait).until;
             if (wait is WaitForSecondsRealtime)
                 return Time.realtimeSinceStartup >= ((WaitForSecondsRealtime)wait).until;
-            if (wait is CustomYieldInstruction)
-                return !((CustomYieldInstruction)wait).keepWaiting;
             if (wait is Coroutine)
                 return ((Coroutine)wait).done;
             return true;
@@ -357,6 +355,7 @@ namespace UnityEngine
     {
     }
 
+    /// <summary>Run as a nested enumerator: the coroutine waits a frame at a time while keepWaiting.</summary>
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }

@@ -84,10 +84,13 @@ namespace UnityEngine
             Component registered = SceneInstances.Values.FirstOrDefault(c => type.IsInstanceOfType(c) && c != null);
             if (registered != null)
                 return registered;
-            if (type.IsAbstract || type.IsAssignableFrom(owner.GetType()) || depth >= MaxDepth || type == typeof(Transform) || type == typeof(RectTransform))
-                return type == typeof(Transform) || type == typeof(RectTransform) ? Child(owner.gameObject, field.Name, false).transform : null;
-            GameObject holder = Child(owner.gameObject, field.Name, owner.gameObject.isAsset);
-            Component c = holder.Attach(type);
+            // Every object has its transform; a field of the owner's own kind, or one past the
+            // depth, stays unset.
+            if (typeof(Transform).IsAssignableFrom(type))
+                return Child(owner.gameObject, field.Name, false).transform;
+            if (type.IsAbstract || type.IsAssignableFrom(owner.GetType()) || depth >= MaxDepth)
+                return null;
+            Component c = Child(owner.gameObject, field.Name, false).Attach(type);
             Fill(c, depth + 1);
             Engine.Awaken(c, true);
             return c;

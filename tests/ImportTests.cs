@@ -11,7 +11,8 @@ public class ImportTests
         LauncherRun run = new LauncherRun().Start();
         string extractor = LauncherRun.InstallExtractor(run.Folder);
         run.Do("set SceneScript.CreatePractionnerPanel/Body/PractionnerLastName/Field Martin",
-            "call SceneScript.CreatePractionnerFromValuesEntered SceneScript.CreatePractionnerPanel");
+            "call SceneScript.CreatePractionnerFromValuesEntered SceneScript.CreatePractionnerPanel",
+            "set AddDoctor.inputField_LastName Moreau", "set AddDoctor.inputField_FirstName Cécile", "call AddDoctor.AddNewDoctor");
         Func<string, string[]> names = folder => Directory.GetFiles(run.GPData + "/" + folder).Select(f => Path.GetFileName(f).Split(';')[0]).OrderBy(n => n).ToArray();
 
         for (int import = 0; import < 2; import++)
@@ -32,6 +33,9 @@ public class ImportTests
         Patient helene = run.Manager.PatientManager.Patients.Single(p => p.UserInformations.FirstName == "Hélène");
         Assert.Equal(new DateTime(1975, 4, 12), helene.BirthDate);
         Assert.Equal(Gender.WOMAN, helene.Gender);
+        Assert.Equal(new DateTime(2023, 2, 15), helene.PrescriptionDate);
+        Assert.Equal(run.Manager.DoctorManager.Doctors.Single(d => d.UserInformations.LastName == "Bérard").Id, helene.DoctorIDAttached);
+        Assert.Equal(run.Manager.DoctorManager.Doctors.Single(d => d.UserInformations.LastName == "Moreau").Id, run.Manager.PatientManager.Patients.Single(p => p.UserInformations.FirstName == "François").DoctorIDAttached);
         Assert.Contains("Noël Garçon", run.Show("SceneScript.PatientPanel/ListPatientDropdown"));
 
         run.Answering(run.Folder + "/missing.mdb", "call SceneScript.ImportGPDataBrowsing InterfaceManager.inputfield_patients", "call SceneScript.ImportGPDataProcessing");

@@ -65,7 +65,8 @@ public class PeopleTests
             "set InterfaceManager.panel_account true", "frames 2",
             "set AccountSettings.Nom Martins", "set AccountSettings.Ville Grenoble", "set AccountSettings.reponseSecrete Paris",
             "set AccountSettings.Password neuf", "set AccountSettings.Password_Confirmation neuf",
-            "call AccountSettings.Validate", "call InterfaceManager.LogOut");
+            "call AccountSettings.Validate", "set AccountSettings.Nom", "call AccountSettings.Validate",
+            "set AddPatient.inputField_LastName Durand", "set AddPatient.inputField_FirstName Hélène", "call AddPatient.AddNewPatient", "call InterfaceManager.LogOut");
         Assert.EndsWith("Paul.Martins;" + run.Manager.PractionnerManager.Practionners[0].Id + ".json", Directory.GetFiles(run.GPData + "/Practionners").Single());
         Assert.Equal("Grenoble", ReadPractionner(run).UserInformations.City);
 
@@ -104,10 +105,10 @@ public class PeopleTests
         LauncherRun run = LoggedIn();
         I2.Loc.LocalizationManager.CurrentLanguage = "French";
         run.Do("set AddDoctor.inputField_LastName Bérard", "set AddDoctor.inputField_FirstName Stéphane", "call AddDoctor.AddNewDoctor",
-            "set AddPatient true", "set AddPatient.inputField_LastName Lefèvre", "set AddPatient.inputField_FirstName François",
+            "set Canvas/AddPatient true", "set AddPatient.inputField_LastName Lefèvre", "set AddPatient.inputField_FirstName François",
             "set AddPatient.inputField_BirthDate 11/30/1962", "set AddPatient.dropdown_gender 1", "set AddPatient.inputField_secu 162116938765432",
             "set AddPatient.pathologieSearch Névrite vestibulaire", "set AddPatient.doctorSearchBar Bérard", "call AddPatient.AddNewPatient",
-            "set AddPatient true", "call AddPatient.ResetPanel", "set AddPatient.inputField_FirstName Sans Nom", "call AddPatient.AddNewPatient");
+            "set Canvas/AddPatient true", "call AddPatient.ResetPanel", "set AddPatient.inputField_FirstName Sans Nom", "call AddPatient.AddNewPatient");
         Patient added = Read<Patient>(run, "Patients", "François.Lefèvre");
         Assert.Single(Directory.GetFiles(run.GPData + "/Patients"));
         Assert.Equal(new System.DateTime(1962, 11, 30), added.BirthDate);
@@ -149,6 +150,10 @@ public class PeopleTests
         Doctor doctor = Read<Doctor>(run, "Doctors", "Cécile.Moreau");
         Assert.Equal("17 bd de la Croix-Rousse", doctor.UserInformations.Address);
         Assert.Equal(run.Manager.specialities.Single().Id, doctor.Specialty);
+        run.Do("set AddDoctor.inputField_LastName Bérard", "set AddDoctor.inputField_FirstName Stéphane", "call AddDoctor.AddNewDoctor",
+            "set AddPatient.doctorSearchBar Bérard", "call EditDoctor.ResetPanel");
+        Assert.Contains("Bérard", run.Show("EditDoctor.inputField_LastName"));
+        run.Do("call EditDoctor.RemoveCurrent", "set Canvas/EditDoctor true");
 
         run.Do("set AddPatient.doctorSearchBar Moreau", "call EditDoctor.ResetPanel", "set EditDoctor.inputField_LastName Moreau-Blanc", "call EditDoctor.ValidateEditDoctor");
         Assert.EndsWith("Cécile.Moreau-Blanc;" + doctor.Id + ".json", Directory.GetFiles(run.GPData + "/Doctors").Single());

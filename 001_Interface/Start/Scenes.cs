@@ -56,7 +56,7 @@ namespace Start
             AddPatient addPatient = Add<AddPatient>(Child(canvas, "AddPatient"));
             Add<AddDoctor>(Child(canvas, "AddDoctor"));
             Add<EditDoctor>(Child(canvas, "EditDoctor"));
-            Add<EditPatient>(Child(canvas, "EditPatient"));
+            EditPatient editPatient = Add<EditPatient>(Child(canvas, "EditPatient"));
             Add<EditPathologiesList>(Child(canvas, "EditPathologiesList"));
             LauncherPanel launcher = Add<LauncherPanel>(Child(canvas, "LauncherPanel"));
             TemplateLauncher templates = Add<TemplateLauncher>(Child(canvas, "TemplateLauncher"));
@@ -139,7 +139,7 @@ namespace Start
                 sceneScript.ImportPatientPopup, sceneScript.SettingsPopup, sceneScript.Level1Container, sceneScript.Level2Container, sceneScript.Level3Container,
                 sceneScript.InfoTooltip, sceneScript.ModuleScrollView, sceneScript.PackageScrollView, At(sceneScript.TopInfoContainer, "SelectedPractionnerPanel"),
                 At(sceneScript.TopInfoContainer, "SelectedPatientPanel"), manager.popUp_disconnectPatient, manager.panel_account, manager.panel_GPsettings,
-                manager.panel_softwares, manager.templatePanel, manager.choiceGraphPanel, manager.panel_blockedGP })
+                manager.panel_softwares, manager.templatePanel, manager.choiceGraphPanel, manager.panel_blockedGP, editPatient.gameObject })
                 closed.SetActive(false);
 
             AwakenAll();

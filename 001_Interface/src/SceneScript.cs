@@ -48,6 +48,7 @@ public class SceneScript : MonoBehaviour
     private Dictionary<AModule.ModuleUsage, string> _GetStringFromModuleUsage;
 
     private Practionner _ForgotPasswordPractionner;
+    private Dictionary<string, Doctor> _ImportedDoctors = new Dictionary<string, Doctor>();
 
     [HideInInspector]
     public GPManager GPManager;
@@ -2506,7 +2507,9 @@ public class SceneScript : MonoBehaviour
             foreach (Dictionary<string, string> doctorData in doctorCSVData) {
                 Doctor newDoctor = createDoctorFromDictionnary(doctorData);
                 if (verbose) Debug.Log("Read Patient : " + newDoctor.UserInformations.LastName + " " + newDoctor.UserInformations.FirstName);
-                if (this.GPManager.DoctorManager.Doctors.Find(x => x.UserInformations.FirstName == newDoctor.UserInformations.FirstName && x.UserInformations.LastName == newDoctor.UserInformations.LastName) == null) {
+                Doctor knownDoctor = this.GPManager.DoctorManager.Doctors.Find(x => x.UserInformations.FirstName == newDoctor.UserInformations.FirstName && x.UserInformations.LastName == newDoctor.UserInformations.LastName);
+                _ImportedDoctors[doctorData["MedecinID"]] = knownDoctor ?? newDoctor;
+                if (knownDoctor == null) {
                     if (verbose) Debug.Log("Add new Doctor : " + newDoctor.UserInformations.LastName + " " + newDoctor.UserInformations.FirstName);
                     this.GPManager.DoctorManager.Doctors.Add(newDoctor);
                     CommunicationManager.ExportClass(GPDataFolderPath + "/Doctors/" + newDoctor.UserInformations.FirstName + "." + newDoctor.UserInformations.LastName + ";" + newDoctor.Id + ".json", newDoctor);
@@ -2578,7 +2581,7 @@ public class SceneScript : MonoBehaviour
         }
         DateTime? prescriptionDate = null;
         try {
-            prescriptionDate = DateTime.Parse(patientData["MedecinPrescripteur"]);
+            prescriptionDate = DateTime.Parse(patientData["DatePrescription"]);
         }
         catch (Exception) {
             prescriptionDate = null;
@@ -2588,7 +2591,8 @@ public class SceneScript : MonoBehaviour
             patho = new APathologie(patientData["Pathologie"]);
             this.GPManager.pathologies.Add(patho);
         }
-        Doctor doctor = this.GPManager.DoctorManager.Doctors.Find(x => x.Id == patientData["MedecinPrescripteur"]);
+        Doctor doctor;
+        _ImportedDoctors.TryGetValue(patientData["MedecinPrescripteur"], out doctor);
 
         Gender gender = (patientData["Sexe"] == "Homme") ? Gender.MAN : ((patientData["Sexe"] == "Femme") ? Gender.WOMAN : Gender.UNKNOWN);
 

@@ -214,12 +214,12 @@ namespace Interface
 
         public void Validate()
         {
-            InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.UserInformations.LastName = Nom.text;
-            InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.UserInformations.FirstName = Prenom.text;
             if(Nom.text == string.Empty || Prenom.text == string.Empty)
             {
                 return;
             }
+            InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.UserInformations.LastName = Nom.text;
+            InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.UserInformations.FirstName = Prenom.text;
             if (SceneScript.EncodePasswordToBase64(Password.text) == SceneScript.EncodePasswordToBase64(Password_Confirmation.text))
             {
                 InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner.Password = SceneScript.EncodePasswordToBase64(Password.text);

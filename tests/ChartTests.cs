@@ -62,6 +62,19 @@ public class ChartTests
         Assert.Equal(AModule.GraphType.LINECHART, graphs.type);
         Assert.Equal(new[] { "Graph_Line" }, graphs.graphs.Where(g => g.activeSelf).Select(g => g.name));
         Assert.Equal(new[] { "Speed ( m/s)", "Score" }, run.Show("InterfaceManager.choiceGraphPanel/Legend/content").Split('\n').Where(l => l.Contains("UI_text")).Select(l => l.Split('"')[1]));
+
+        // A line of one ticked session has its points at one place on the axis.
+        run.Do("set InterfaceManager.graph_sessionContent/#1 false", "frames 1");
+        Transform line = UnityEngine.Object.FindObjectOfType<Graph_Line>().content.transform;
+        Vector2[] points = line.Cast<Transform>().SelectMany(c => c.GetComponent<UnityEngine.UI.Extensions.UILineRenderer>().Points.Concat(new[] { ((RectTransform)c).anchorMin })).ToArray();
+        Assert.Equal(2, line.Cast<Transform>().Count(c => c.name == "prefab_points(Clone)"));
+        Assert.All(points, p => Assert.True(float.IsFinite(p.x)));
+
+        // Each parameter of the panel's list, a result one included, is plotted in each chart type.
+        string printed = run.Answering(string.Empty, "set InterfaceManager.graph_parametersContent/#0 true", "set InterfaceManager.graph_parametersContent/#1 true",
+            "call InterfaceManager.choiceGraphPanel/ChartTypeScrollView/Viewport/Content/#1:MouseEventsAction.OnPointerClick",
+            "call InterfaceManager.choiceGraphPanel/ChartTypeScrollView/Viewport/Content/#3:MouseEventsAction.OnPointerClick");
+        Assert.DoesNotContain("Error", printed);
     }
 
     [Fact]

@@ -723,8 +723,8 @@ public class ChartPanelScript : MonoBehaviour
                         // On ajoute la donnée
                         double currentValue = 0;
                         bool canAddAtEnd = false;
-                        object currentObject = session.InputValues.SessionParametersManager.ParameterManager.Parameters[
-                            paramItem.name].Content;
+                        object currentObject = session.InputValues.SessionParametersManager.ParameterManager.Parameters.ContainsKey(paramItem.name) ? session.InputValues.SessionParametersManager.ParameterManager.Parameters[
+                            paramItem.name].Content : null;
                         _ConvertIntoCorrectType(ref currentObject);
                         if (transform.Find("ModulePropertiesButtonContainer/InputButton").GetComponent<Toggle>().isOn)
                         {
@@ -878,8 +878,8 @@ public class ChartPanelScript : MonoBehaviour
                         // On ajoute la donnée
                         double currentValue = 0;
                         bool canAddAtEnd = false;
-                        object currentObject = session.InputValues.SessionParametersManager.ParameterManager.Parameters[
-                            modulePropertyItem.name].Content;
+                        object currentObject = session.InputValues.SessionParametersManager.ParameterManager.Parameters.ContainsKey(modulePropertyItem.name) ? session.InputValues.SessionParametersManager.ParameterManager.Parameters[
+                            modulePropertyItem.name].Content : null;
                         _ConvertIntoCorrectType(ref currentObject);
                         if (transform.Find("ModulePropertiesButtonContainer/InputButton").GetComponent<Toggle>().isOn)
                         {
@@ -1028,8 +1028,8 @@ public class ChartPanelScript : MonoBehaviour
                         // On ajoute la donnée
                         double currentValue = 0;
                         bool canAddAtEnd = false;
-                        object currentObject = session.InputValues.SessionParametersManager.ParameterManager.Parameters[
-                            modulePropertyItem.name].Content;
+                        object currentObject = session.InputValues.SessionParametersManager.ParameterManager.Parameters.ContainsKey(modulePropertyItem.name) ? session.InputValues.SessionParametersManager.ParameterManager.Parameters[
+                            modulePropertyItem.name].Content : null;
                         _ConvertIntoCorrectType(ref currentObject);
                         if (transform.Find("ModulePropertiesButtonContainer/InputButton").GetComponent<Toggle>().isOn)
                         {

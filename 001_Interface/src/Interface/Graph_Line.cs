@@ -247,11 +247,11 @@ namespace Interface
                 float _val = autoScaleCategories ? _maxValues[i] : _maxValue;
                 for (int j = 0; j < m_groups.Length; j++)
                 {
-                    // x spreads groups from 0 to 1 over groups − 1 intervals, so this needs at
-                    // least two groups. With 5 groups: 0, 0.25, 0.5, 0.75, 1. y uses the absolute
+                    // x spreads groups from 0 to 1 over groups − 1 intervals; one group sits
+                    // at 0. With 5 groups: 0, 0.25, 0.5, 0.75, 1. y uses the absolute
                     // value, so negatives plot above zero.
                     _points.Add(
-                        new Vector2(((float)j / (m_groups.Length - 1)), Mathf.Abs(m_values[j, i]) / _val)
+                        new Vector2(((float)j / Mathf.Max(1, m_groups.Length - 1)), Mathf.Abs(m_values[j, i]) / _val)
                     );
                 }
 
@@ -274,7 +274,7 @@ namespace Interface
                 {
                     // Same position formula as in CreateValues, so the markers sit on the line's
                     // vertices; keep the two in step.
-                    Vector2 _pos = new Vector2(((float)j / (m_groups.Length - 1)), Mathf.Abs(m_values[j, i]) / _val);
+                    Vector2 _pos = new Vector2(((float)j / Mathf.Max(1, m_groups.Length - 1)), Mathf.Abs(m_values[j, i]) / _val);
 
                     // add a new point
                     GameObject _pointRect = Instantiate(prefab_points, content.transform);
@@ -309,8 +309,8 @@ namespace Interface
                 RectTransform _labelrectTransform = _pointRect.GetComponent<RectTransform>();
 
                 // resize text rect
-                _labelrectTransform.anchorMin = new Vector2((float)j / (m_groups.Length - 1), -0.1f);
-                _labelrectTransform.anchorMax = new Vector2((float)j / (m_groups.Length - 1), 0);
+                _labelrectTransform.anchorMin = new Vector2((float)j / Mathf.Max(1, m_groups.Length - 1), -0.1f);
+                _labelrectTransform.anchorMax = new Vector2((float)j / Mathf.Max(1, m_groups.Length - 1), 0);
 
                 _pointRect.GetComponent<Text>().text = m_groups[j];
             }

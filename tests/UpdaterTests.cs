@@ -91,6 +91,16 @@ public class UpdaterTests
         string server = Server();
         LauncherRun launcher = new LauncherRun();
         Assert.Equal(Days(1), UpdaterOn(launcher, server, lockFile => launcher.Do("call UpdateManager.OnPressCancel Updater/CancelDropdown")));
+        // While the lock holds a later date, the start's updater quits without asking the server.
+        TextWriter output = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        Program.Main(new[] { "updater", "http://127.0.0.1:1", launcher.Folder + "/downloads" });
+        Console.SetOut(output);
+        Assert.Contains("postponed", printed.ToString());
+        Assert.DoesNotContain("Searching for setups", printed.ToString());
         Assert.Equal(Days(7), UpdaterOn(launcher, server, lockFile => launcher.Do("set Updater/CancelDropdown 1", "call UpdateManager.OnPressCancel Updater/CancelDropdown")));
+        // A server offering no setup postpones by one day.
+        Assert.Equal(Days(1), UpdaterOn(launcher, Directory.CreateTempSubdirectory("updates").FullName, lockFile => { }));
     }
 }

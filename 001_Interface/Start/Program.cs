@@ -3,6 +3,7 @@
 // between frames.
 using System;
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using UnityEngine;
@@ -17,7 +18,16 @@ namespace Start
             if (scene == "launcher")
                 Scenes.BuildLauncher(Environment.CurrentDirectory);
             else if (scene == "updater" && args.Length > 2)
+            {
+                // UpdateManager postpones the next check by writing its date in updater.lock.
+                DateTime next;
+                if (File.Exists("updater.lock") && DateTime.TryParseExact(File.ReadAllText("updater.lock").Trim(), "d/M/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out next) && next > DateTime.Today)
+                {
+                    Console.WriteLine("The next update check is postponed to " + next.ToString("d/M/yyyy", CultureInfo.InvariantCulture) + " (updater.lock).");
+                    return 0;
+                }
                 Scenes.BuildUpdater(Environment.CurrentDirectory, args[1], args[2]);
+            }
             else
             {
                 Console.Error.WriteLine("Usage: Start launcher | Start updater <URL> <downloadingPath>");

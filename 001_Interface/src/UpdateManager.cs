@@ -52,7 +52,7 @@ public class UpdateManager : MonoBehaviour
             {
                 OpenIn(1);
             }
-            if (_downloadableSoftwareList.Count == 0)
+            else if (_downloadableSoftwareList.Count == 0)
             {
                 OpenIn(7);
             }
@@ -421,7 +421,7 @@ public class UpdateManager : MonoBehaviour
             else if (downloadableSoftware.updateItem.isActive)
             {
                 DownloadableSoftware software = downloadableSoftware;
-                _thread = new Thread(() => Thread_Download(software));
+                _thread = new Thread(() => Thread_Download(software)) { IsBackground = true };
                 _thread.Start();
 
                 yield return new WaitWhile(() => _thread != null);
@@ -739,10 +739,6 @@ public class UpdateManager : MonoBehaviour
         if (_coroutine != null)
         {
             StopCoroutine(_coroutine);
-        }
-        if (_thread != null && _thread.IsAlive)
-        {
-            _thread.Abort();
         }
         GC.Collect();
         GC.WaitForPendingFinalizers();

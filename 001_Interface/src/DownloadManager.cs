@@ -77,6 +77,8 @@ public class DownloadManager : MonoBehaviour
                 case DownloadProgression.COMPETE:
                     if(_downloader.copyTmpToDestination)
                     {
+                        if (File.Exists(_downloader.destiationPath + "/" + _lastResult))
+                            File.Delete(_downloader.destiationPath + "/" + _lastResult);
                         File.Move(_downloader.tmpLocation + "/" + _lastResult, _downloader.destiationPath + "/" + _lastResult);        
 
                         _output = _downloader.destiationPath + "/" + _lastResult;
@@ -307,7 +309,7 @@ public class DownloadManager : MonoBehaviour
                 {
                     var serverResponseText = streamReader.ReadToEnd();
 
-                    Regex regex = new Regex("\\\"(" + prefixe + @"[^""]*)\""");
+                    Regex regex = new Regex("\\\"(" + Regex.Escape(prefixe) + @"[^""]*)\""");
                     MatchCollection results = regex.Matches(serverResponseText);
 
                     if (verbose)
@@ -359,11 +361,11 @@ public class DownloadManager : MonoBehaviour
     }
     List<string> InverseAlphabeticalSorting(List<string> list, bool verbose = false)
     {
-        //Sort Inverse Alphabetical
+        //Sort Inverse Alphabetical, numbers by their value (1.10 after 1.9)
         list.Sort(
         delegate (string i1, string i2)
         {
-            return -(i1.CompareTo(i2));
+            return -(Regex.Replace(i1, "\\d+", m => m.Value.PadLeft(10, '0')).CompareTo(Regex.Replace(i2, "\\d+", m => m.Value.PadLeft(10, '0'))));
         });
 
         if (verbose)
@@ -392,8 +394,10 @@ public class DownloadManager : MonoBehaviour
     public void OnEndDownloadingThread()
     {
         _output = string.Empty;
-        if (_currentSize >= _totalSize ) //Success
+        if (_totalSize > 0 && _currentSize >= _totalSize) //Success
         {
+            if (File.Exists(_downloader.tmpLocation + "/" + thread_fileName))
+                File.Delete(_downloader.tmpLocation + "/" + thread_fileName);
             File.Move(_downloader.tmpLocation + "/" + thread_fileName+".tmp", _downloader.tmpLocation + "/" + thread_fileName);
             _output = _downloader.tmpLocation + "/" + thread_fileName;
             downloadProgression = DownloadProgression.COMPETE;
@@ -419,7 +423,7 @@ public class DownloadManager : MonoBehaviour
         {
             HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(URL + thread_fileName);
             webRequest.Method = "GET";
-            webRequest.AddRange((int)thread_offset);
+            webRequest.AddRange(thread_offset);
 
             if (thread_verbose)
                 Debug.Log("Web Request status : " + webRequest.ToString());
@@ -432,14 +436,17 @@ public class DownloadManager : MonoBehaviour
                     if (response.StatusCode == HttpStatusCode.PartialContent)
                         c = true;
                     else
+                    {
+                        // The whole file comes again: it is written from its start.
                         c = false;
+                        _currentSize = 0;
+                    }
 
 
                     if (thread_verbose)
                         Debug.Log("Response : " + response.ToString());
 
-                    BinaryWriter w = new BinaryWriter(File.Open(new FileInfo(_downloader.tmpLocation + "/" + thread_fileName + ".tmp").FullName, c == true ? FileMode.Append : FileMode.Create, FileAccess.Write));
-
+                    using (BinaryWriter w = new BinaryWriter(File.Open(new FileInfo(_downloader.tmpLocation + "/" + thread_fileName + ".tmp").FullName, c == true ? FileMode.Append : FileMode.Create, FileAccess.Write)))
                     using (Stream stream = response.GetResponseStream())
                     {
                         BinaryReader r = new BinaryReader(stream);
@@ -455,9 +462,8 @@ public class DownloadManager : MonoBehaviour
                         }
                         stream.Close();
                         r.Close();
+                        w.Close();
                     }
-
-                    w.Close();
                 }
             }
         }

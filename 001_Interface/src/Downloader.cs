@@ -32,7 +32,7 @@ public abstract class Downloader : MonoBehaviour
         {
             Directory.CreateDirectory(tmpLocation);
         }
-        if(tmpLocation != destiationPath && !Directory.Exists(destiationPath))
+        if(copyTmpToDestination && tmpLocation != destiationPath && !Directory.Exists(destiationPath))
         {
             Directory.CreateDirectory(destiationPath);
         }

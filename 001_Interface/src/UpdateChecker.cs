@@ -255,7 +255,8 @@ public class UpdateChecker : MonoBehaviour {
 
 	private List<string> InverseAlphabeticalSorting(List<string> list, bool verbose = false)
 	{
-		list.Sort ((i1, i2) => -i1.CompareTo(i2));
+		// Numbers compare by their value, so version 1.10 sorts after 1.9.
+		list.Sort ((i1, i2) => -Regex.Replace(i1, "\\d+", m => m.Value.PadLeft(10, '0')).CompareTo(Regex.Replace(i2, "\\d+", m => m.Value.PadLeft(10, '0'))));
 		if (verbose)
 		foreach (string s in list)
 			Debug.Log (" - After sort : " + s);

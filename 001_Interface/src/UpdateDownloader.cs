@@ -183,7 +183,7 @@ public class UpdateDownloader : MonoBehaviour {
 						tryCount++;
 						if (tryCount > 30)
 						{
-							yield return null;
+							yield break;
 						}
 					} 
 					else 

@@ -516,7 +516,7 @@ public class UpdateManager : MonoBehaviour
                     if (currentSize < totalSize)
                     {
                         request.Method = "GET";
-                        request.AddRange((int)currentSize);
+                        request.AddRange(currentSize);
                         Debug.Log("    -> Web Request status : " + request.ToString());
                         request.Timeout = 2000;
 
@@ -551,6 +551,8 @@ public class UpdateManager : MonoBehaviour
                                             while (currentSize < totalSize)
                                             {
                                                 byte[] buffer = reader.ReadBytes(bufferSize);
+                                                if (buffer.Length == 0)
+                                                    throw new EndOfStreamException("The response ended at " + currentSize + " of " + totalSize + " bytes");
                                                 writer.Write(buffer);
                                                 currentSize += buffer.Length;
                                                 bytesSinceLastTick += buffer.Length;

@@ -10,8 +10,9 @@ using Xunit;
 public class ChartTests
 {
     /// <summary>
-    /// A logged-in practitioner whose selected patient has two recorded sessions of the module,
-    /// with the chart panel open on that module and both sessions ticked.
+    /// A logged-in practitioner whose selected patient has two recorded sessions of the module
+    /// (speeds 1.0 and 1.1 set, 1.1 and 1.21 reached, no falls), with the chart panel open on that
+    /// module and both sessions ticked.
     /// </summary>
     static LauncherRun ChartPanel()
     {
@@ -19,13 +20,16 @@ public class ChartTests
         foreach (string folder in new[] { "Practionners", "Patients", "Sessions" })
             Directory.CreateDirectory(run.GPData + "/" + folder);
         Patient patient = new Patient(new UserInformations("Durand", "Hélène"), new DateTime(1975, 4, 12), "", null, "Vertige", Gender.WOMAN, null, "", "");
-        double[][] values = { new[] { 1.1, 33.0 }, new[] { 1.21, 66.0 } };
+        double[][] values = { new[] { 1.1, 33.0, 1.0 }, new[] { 1.21, 66.0, 1.1 } };
         for (int i = 0; i < 2; i++)
         {
+            SettingsManager input = new SettingsManager();
+            input.SessionParametersManager.AddParameter("Vitesse", new AParameter(new Dictionary<string, string> { { "French", "Vitesse" }, { "English", "Speed" } }, values[i][2], true, AParameter.Type.INPARAMETER, " m/s"));
             SettingsManager output = new SettingsManager();
             output.SessionParametersManager.AddParameter("Vitesse", new AParameter(new Dictionary<string, string> { { "French", "Vitesse" }, { "English", "Speed" } }, values[i][0], true, AParameter.Type.OUTPARAMETER, " m/s"));
             output.SessionParametersManager.AddParameter("Score", new AParameter(new Dictionary<string, string> { { "French", "Score" }, { "English", "Score" } }, values[i][1], true, AParameter.Type.RESULTPARAMETER));
-            Session session = new Session("balance-training", new DateTime(2026, 3, 1 + i, 10, 0, 0), new DateTime(2026, 3, 1 + i, 10, 5, 0), "", patient.Id, null, output);
+            output.SessionParametersManager.AddParameter("Chutes", new AParameter(new Dictionary<string, string> { { "French", "Chutes" }, { "English", "Falls" } }, 0, true, AParameter.Type.RESULTPARAMETER));
+            Session session = new Session("balance-training", new DateTime(2026, 3, 1 + i, 10, 0, 0), new DateTime(2026, 3, 1 + i, 10, 5, 0), "", patient.Id, input, output);
             patient.SessionsID.Add(session.Id);
             CommunicationManager.ExportClass(run.GPData + "/Sessions/" + session.Id + ".json", session);
         }
@@ -75,6 +79,49 @@ public class ChartTests
             "call InterfaceManager.choiceGraphPanel/ChartTypeScrollView/Viewport/Content/#1:MouseEventsAction.OnPointerClick",
             "call InterfaceManager.choiceGraphPanel/ChartTypeScrollView/Viewport/Content/#3:MouseEventsAction.OnPointerClick");
         Assert.DoesNotContain("Error", printed);
+
+        // The falls, zero in each session, are drawn at zero in each chart type.
+        run.Do("set InterfaceManager.graph_sessionContent/#1 true", "set LoadParams.content/#0 false", "set LoadParams.content/#1 false", "set LoadParams.content/#2 true");
+        foreach (string type in new[] { "0", "1", "2" })
+        {
+            run.Do("set PanelGraph.dropdown_types " + type, "frames 1");
+            Transform graph = graphs.graphs.Single(g => g.activeSelf).transform;
+            Assert.NotEqual(0, graph.Find("content").childCount);
+            Assert.All(Descendants(graph).Select(t => t as RectTransform).Where(t => t != null),
+                t => Assert.True(float.IsFinite(t.anchorMin.x + t.anchorMin.y + t.anchorMax.x + t.anchorMax.y), graph.name + "/" + t.name));
+        }
+    }
+
+    static IEnumerable<Transform> Descendants(Transform transform)
+    {
+        return new[] { transform }.Concat(transform.Cast<Transform>().SelectMany(Descendants));
+    }
+
+    [Fact]
+    public void TheChartTypesPlotTheInputAndOutputValuesOfTheTickedSessions()
+    {
+        LauncherRun run = ChartPanel();
+        // Only the older session, the second in the list, stays ticked; the output side is
+        // switched on beside the input side.
+        run.Do("set InterfaceManager.graph_sessionContent/#0 false", "set InterfaceManager.graph_parametersContent/#0 true", "set InterfaceManager.graph_parametersContent/#1 true",
+            "set InterfaceManager.choiceGraphPanel/ModulePropertiesButtonContainer/OutputButton true",
+            "call ChartPanelScript.SwapToggleColors InterfaceManager.choiceGraphPanel/ModulePropertiesButtonContainer/OutputButton",
+            "call InterfaceManager.choiceGraphPanel/ChartTypeScrollView/Viewport/Content/#0:MouseEventsAction.OnPointerClick");
+        ChartAndGraph.BarData bars = UnityEngine.Object.FindObjectOfType<ChartAndGraph.CanvasBarChart>().DataSource;
+        Assert.Equal(new[] { "Input", "Output" }, bars.Categories);
+        Assert.Equal(new[] { "Vitesse", "Score" }, bars.Groups);
+        Assert.Equal(new[] { 1.0, 1.1, 33 }, new[] { bars.GetValue("Input", "Vitesse"), bars.GetValue("Output", "Vitesse"), bars.GetValue("Output", "Score") });
+
+        run.Do("call InterfaceManager.choiceGraphPanel/ChartTypeScrollView/Viewport/Content/#1:MouseEventsAction.OnPointerClick");
+        Dictionary<string, List<KeyValuePair<DateTime, double>>> lines = UnityEngine.Object.FindObjectOfType<ChartAndGraph.GraphChart>().DataSource.Points;
+        Assert.Equal(new[] { 1.0, 1.1, 33 }, new[] { "InputVitesse", "OutputVitesse", "OutputScore" }.Select(category => lines[category].Single().Value));
+
+        // Both sessions on both sides: each parameter is one axis of the radar.
+        run.Do("set InterfaceManager.graph_sessionContent/#0 true",
+            "call InterfaceManager.choiceGraphPanel/ChartTypeScrollView/Viewport/Content/#3:MouseEventsAction.OnPointerClick");
+        ChartAndGraph.RadarData radar = UnityEngine.Object.FindObjectOfType<ChartAndGraph.CanvasRadarChart>().DataSource;
+        Assert.Equal(new[] { "Vitesse", "Score" }, radar.Groups);
+        Assert.Equal(new[] { 1.0, 1.1, 33 }, new[] { radar.GetValue("InputVitesse", "Vitesse"), radar.GetValue("OutputVitesse", "Vitesse"), radar.GetValue("OutputScore", "Score") });
     }
 
     [Fact]

@@ -708,11 +708,9 @@ public class ChartPanelScript : MonoBehaviour
                 {
                     // Param choisi
                     GameObject paramItem = modulePropertiesContent.transform.GetChild(j).gameObject;
-                    // Si c'est le premier afficher le nom de la séance
-                    if (j == 0)
+                    if (sessionDatesSelected.Count == 1 && paramItem.GetComponent<Toggle>().isOn)
                     {
-                        // One group is added per selected session, named after the first parameter
-                        // item in the list.
+                        // One group is added per ticked parameter, on the first ticked session.
                         CurrentChart.DataSource.AddGroup(paramItem.name);
                     }
                     // Si l'item est selectionner et que l'input ou output est selection
@@ -728,9 +726,9 @@ public class ChartPanelScript : MonoBehaviour
                         _ConvertIntoCorrectType(ref currentObject);
                         if (transform.Find("ModulePropertiesButtonContainer/InputButton").GetComponent<Toggle>().isOn)
                         {
-                            // Categories are created only while handling the first row of the
-                            // session list. Later sessions reuse them.
-                            if (i == 0)
+                            // Categories are created only while handling the first ticked
+                            // session. Later sessions reuse them.
+                            if (sessionDatesSelected.Count == 1)
                             {
                                 try
                                 {
@@ -786,15 +784,14 @@ public class ChartPanelScript : MonoBehaviour
                                         currentValue = (long)currentObject;
                                     }
                                     // This is the histogram's single "Input" category. Each
-                                    // parameter's value goes under the parameter label's group
-                                    // name.
-                                    CurrentChart.DataSource.SetValue("Input", paramItem.transform.Find("Text").name, currentValue);
+                                    // parameter's value goes under the parameter's group.
+                                    CurrentChart.DataSource.SetValue("Input", paramItem.name, currentValue);
                                 }
                             }
                         }
                         if (transform.Find("ModulePropertiesButtonContainer/OutputButton").GetComponent<Toggle>().isOn)
                         {
-                            if (i == 0)
+                            if (sessionDatesSelected.Count == 1)
                             {
 
                                 try
@@ -809,6 +806,8 @@ public class ChartPanelScript : MonoBehaviour
                             if (session.OutputValues.SessionParametersManager.ParameterManager
                                     .Parameters.ContainsKey(paramItem.name))
                             {
+                                currentObject = session.OutputValues.SessionParametersManager.ParameterManager.Parameters[paramItem.name].Content;
+                                _ConvertIntoCorrectType(ref currentObject);
                                 if (
                                     currentObject is int ||
                                     currentObject is float ||
@@ -886,7 +885,7 @@ public class ChartPanelScript : MonoBehaviour
                             // The line chart has one category per direction and parameter, named
                             // by prefix plus item name, for example "Input" + "Duration".
                             // HasCategory keeps it from being added twice.
-                            if (i == 0 && (CurrentChart.DataSource.HasCategory("Input" + modulePropertyItem.name) == false))
+                            if (CurrentChart.DataSource.HasCategory("Input" + modulePropertyItem.name) == false)
                             {
                                 CurrentChart.DataSource.AddCategory("Input" + modulePropertyItem.name, SceneScript.LineMaterial, 4, default(MaterialTiling), SceneScript.InnerFillMaterial, true, SceneScript.PointMaterial, 10);
                                 CurrentChart.DataSource.Set2DCategoryPrefabs("Input" + modulePropertyItem.name, SceneScript.LineHover, SceneScript.PointHover);
@@ -928,9 +927,8 @@ public class ChartPanelScript : MonoBehaviour
                                     {
                                         currentValue = (long)currentObject;
                                     }
-                                    // A point is added only if its category exists. It exists only
-                                    // when the first session row was processed with this direction
-                                    // on.
+                                    // A point is added only if its category exists, as it does from
+                                    // the first ticked session with this direction on.
                                     if (CurrentChart.DataSource.HasCategory("Input" + modulePropertyItem.name))
                                     {
                                         // The x value is the session end date. A session without
@@ -942,17 +940,19 @@ public class ChartPanelScript : MonoBehaviour
                         }
                         if (transform.Find("ModulePropertiesButtonContainer/OutputButton").GetComponent<Toggle>().isOn)
                         {
-                            if (i == 0 && (CurrentChart.DataSource.HasCategory("Output" + modulePropertyItem.name) == false))
+                            if (CurrentChart.DataSource.HasCategory("Output" + modulePropertyItem.name) == false)
                             {
                                 CurrentChart.DataSource.AddCategory("Output" + modulePropertyItem.name, SceneScript.LineMaterial, 4, default(MaterialTiling), SceneScript.InnerFillMaterial, true, SceneScript.PointMaterial, 10);
                                 CurrentChart.DataSource.Set2DCategoryPrefabs("Output" + modulePropertyItem.name, SceneScript.LineHover, SceneScript.PointHover);
                             }
 
                             if (
-                                session.InputValues.SessionParametersManager.ParameterManager
+                                session.OutputValues.SessionParametersManager.ParameterManager
                                     .Parameters.ContainsKey(modulePropertyItem.name)
                             )
                             {
+                                currentObject = session.OutputValues.SessionParametersManager.ParameterManager.Parameters[modulePropertyItem.name].Content;
+                                _ConvertIntoCorrectType(ref currentObject);
                                 if (
                                     currentObject is int ||
                                     currentObject is float ||
@@ -1011,6 +1011,8 @@ public class ChartPanelScript : MonoBehaviour
         CurrentChart.DataSource.ClearGroups();
 
 
+        // Categories are added on the first ticked session.
+        int firstTicked = -1;
         //Work on the charttypes
         for (int i = 0; i < sessionContent.transform.childCount; ++i)
         {
@@ -1020,6 +1022,8 @@ public class ChartPanelScript : MonoBehaviour
                 Session session = SceneScript.GPManager.SessionManager.Sessions.Find(x => x.Id == sessionItem.name);
                 if (session == null)
                     continue;
+                if (firstTicked < 0)
+                    firstTicked = i;
                 for (int j = 0; j < modulePropertiesContent.transform.childCount; j++)
                 {
                     GameObject modulePropertyItem = modulePropertiesContent.transform.GetChild(j).gameObject;
@@ -1033,7 +1037,7 @@ public class ChartPanelScript : MonoBehaviour
                         _ConvertIntoCorrectType(ref currentObject);
                         if (transform.Find("ModulePropertiesButtonContainer/InputButton").GetComponent<Toggle>().isOn)
                         {
-                            if (i == 0)
+                            if (i == firstTicked)
                             {
                                 // Radar categories follow the same prefix-plus-name scheme as the
                                 // line chart. Each parameter is also its own group, or axis.
@@ -1075,8 +1079,15 @@ public class ChartPanelScript : MonoBehaviour
                                     if (session.InputValues.SessionParametersManager.ParameterManager.Parameters.ContainsKey(modulePropertyItem.name))
                                     {
                                         // The group name equals the parameter item name, so the
-                                        // value set below lands on that parameter's axis.
-                                        CurrentChart.DataSource.AddGroup(modulePropertyItem.name);
+                                        // value set below lands on that parameter's axis. A later
+                                        // session, or the output side, finds the group there.
+                                        try
+                                        {
+                                            CurrentChart.DataSource.AddGroup(modulePropertyItem.name);
+                                        }
+                                        catch (ChartAndGraph.Exceptions.ChartDuplicateItemException)
+                                        {
+                                        }
                                         CurrentChart.DataSource.SetValue("Input" + modulePropertyItem.name, modulePropertyItem.name, currentValue);
                                     }
                                 }
@@ -1084,14 +1095,16 @@ public class ChartPanelScript : MonoBehaviour
                         }
                         if (transform.Find("ModulePropertiesButtonContainer/OutputButton").GetComponent<Toggle>().isOn)
                         {
-                            if (i == 0)
+                            if (i == firstTicked)
                             {
                                 CurrentChart.DataSource.AddCategory("Output" + modulePropertyItem.name, new LineRendererPathGenerator(), SceneScript.LineMaterial, 4, null, SceneScript.PointMaterial, 10, null);
                             }
 
-                            if (session.InputValues.SessionParametersManager.ParameterManager
+                            if (session.OutputValues.SessionParametersManager.ParameterManager
                                     .Parameters.ContainsKey(modulePropertyItem.name))
                             {
+                                currentObject = session.OutputValues.SessionParametersManager.ParameterManager.Parameters[modulePropertyItem.name].Content;
+                                _ConvertIntoCorrectType(ref currentObject);
                                 if (
                                     currentObject is int ||
                                     currentObject is float ||
@@ -1121,9 +1134,15 @@ public class ChartPanelScript : MonoBehaviour
                                     {
                                         currentValue = (long)currentObject;
                                     }
-                                    if (session.InputValues.SessionParametersManager.ParameterManager.Parameters.ContainsKey(modulePropertyItem.name))
+                                    if (session.OutputValues.SessionParametersManager.ParameterManager.Parameters.ContainsKey(modulePropertyItem.name))
                                     {
-                                        CurrentChart.DataSource.AddGroup(modulePropertyItem.name);
+                                        try
+                                        {
+                                            CurrentChart.DataSource.AddGroup(modulePropertyItem.name);
+                                        }
+                                        catch (ChartAndGraph.Exceptions.ChartDuplicateItemException)
+                                        {
+                                        }
                                         CurrentChart.DataSource.SetValue("Output" + modulePropertyItem.name, modulePropertyItem.name, currentValue);
                                     }
                                 }
@@ -1230,6 +1249,8 @@ public class ChartPanelScript : MonoBehaviour
         File.WriteAllBytes(filePath + ".jpg", tex.EncodeToJPG(100));
 
         RenderTexture.active = lastRT;
+        // Destroy is deferred to the end of the frame, so the size below is still read.
+        Destroy(tex);
 
         Debug.Log(tex.width + " - " + tex.height);
         // This returns the final pixel size, after any downscaling, for placing the image on the
@@ -1311,8 +1332,10 @@ public class ChartPanelScript : MonoBehaviour
         ScreenshotCamera.targetTexture = _RenderTexture;
 
         Vector2 ret = DumpRenderTexture(_RenderTexture, filePath, sizeFit);
-        // The camera's target is cleared so it no longer renders into the capture texture.
+        // The camera's target is cleared so it no longer renders into the capture texture, which
+        // is then released.
         ScreenshotCamera.targetTexture = null;
+        Destroy(_RenderTexture);
         return ret;
     }
 
@@ -1732,20 +1755,21 @@ public class ChartPanelScript : MonoBehaviour
         _GraphType = AModule.GraphType.UNKNOWN;
 
         // The session and module selection is cleared before the lists are rebuilt, so no stale
-        // module id is reselected.
+        // module id is reselected; the current session is kept to be selected again below.
+        Session currentSession = SceneScript != null && SceneScript.GPManager != null ? SceneScript.GPManager.CurrentSession : null;
         ResetCurrentModule();
         _RefreshModuleScrollView();
 
         // When a session is already current, its module is selected and that session alone is
         // ticked. Every session item then goes through OnSessionClick so its colour matches its
         // toggle.
-        if (SceneScript != null && SceneScript.GPManager != null && SceneScript.GPManager.CurrentSession != null)
+        if (currentSession != null)
         {
             //Find modules' session GameObject and click them
             //Modules
             foreach (Transform moduleItem in InterfaceManager.singleton.graph_modulesContent.transform)
             {
-                if (moduleItem.name == SceneScript.GPManager.CurrentSession.SelectedModuleID)
+                if (moduleItem.name == currentSession.SelectedModuleID)
                 {
                     _OnModuleItemClick(moduleItem.gameObject);
                     break;
@@ -1755,7 +1779,7 @@ public class ChartPanelScript : MonoBehaviour
             //Sessions
             foreach (Transform sessionItem in InterfaceManager.singleton.graph_sessionContent.transform)
             {
-                if (sessionItem.name == SceneScript.GPManager.CurrentSession.Id)
+                if (sessionItem.name == currentSession.Id)
                 {
                     sessionItem.gameObject.GetComponent<Toggle>().isOn = true;
                     OnSessionClick(sessionItem.gameObject);

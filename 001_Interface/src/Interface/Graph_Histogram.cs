@@ -270,8 +270,9 @@ namespace Interface
             for (int i = 0; i < m_categories.Length; i++)
             {
                 // With autoScaleCategories each category's tallest bar fills its column; otherwise
-                // all bars share the rounded max.
-                float _val = autoScaleCategories ? _maxValues[i] : _maxValue;
+                // all bars share the rounded max. A scale of zero (all values zero) is kept above
+                // zero, so the bars have no height.
+                float _val = Mathf.Max(autoScaleCategories ? _maxValues[i] : _maxValue, float.Epsilon);
                 for (int j = 0; j < m_groups.Length; j++)
                 {
                     // add a new value

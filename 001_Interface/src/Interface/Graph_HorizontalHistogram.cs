@@ -238,8 +238,9 @@ namespace Interface
             for (int i = 0; i < m_categories.Length; i++)
             {
                 // With autoScaleCategories each category's largest magnitude reaches the edge;
-                // otherwise all share the rounded max.
-                float _val = autoScaleCategories ? _maxValues[i] : _maxValue;
+                // otherwise all share the rounded max. A scale of zero (all values zero) is kept
+                // above zero, so the zeros sit on the axis.
+                float _val = Mathf.Max(autoScaleCategories ? _maxValues[i] : _maxValue, float.Epsilon);
                 for (int j = 0; j < m_groups.Length; j++)
                 {
                     // add a new value

@@ -243,8 +243,9 @@ namespace Interface
                 UILineRenderer _line = _valueRect.GetComponent<UILineRenderer>();
                 List<Vector2> _points = new List<Vector2>();
 
-                // obtain all the points
-                float _val = autoScaleCategories ? _maxValues[i] : _maxValue;
+                // obtain all the points; a scale of zero (all values zero) is kept above zero, so
+                // the zeros sit on the axis
+                float _val = Mathf.Max(autoScaleCategories ? _maxValues[i] : _maxValue, float.Epsilon);
                 for (int j = 0; j < m_groups.Length; j++)
                 {
                     // x spreads groups from 0 to 1 over groups − 1 intervals; one group sits
@@ -269,7 +270,7 @@ namespace Interface
         {
             for (int i = 0; i < m_categories.Length; i++)
             {
-                float _val = autoScaleCategories ? _maxValues[i] : _maxValue;
+                float _val = Mathf.Max(autoScaleCategories ? _maxValues[i] : _maxValue, float.Epsilon);
                 for (int j = 0; j < m_groups.Length; j++)
                 {
                     // Same position formula as in CreateValues, so the markers sit on the line's

@@ -171,6 +171,8 @@ namespace Interface
         {
             float sum = 0;
             for (int i = 0; i < m_categories.Length; i++) sum += Mathf.Abs(m_values[0, i]);
+            // All values zero: every slice is empty rather than NaN.
+            if (sum == 0) sum = 1;
 
             float totalAngle = 0;
             for (int i = 0; i < m_categories.Length; i++)
@@ -179,8 +181,7 @@ namespace Interface
                 circle.SetActive(true);
                 UICircle graph = circle.GetComponent<UICircle>();
                 // FillPercent is a whole number, so slices may add to slightly more or less than
-                // 100; values 3, 3, 3 give 33 each, leaving a gap. A zero sum makes every ratio
-                // NaN.
+                // 100; values 3, 3, 3 give 33 each, leaving a gap.
                 graph.FillPercent = Mathf.RoundToInt(((Mathf.Abs(m_values[0, i]) / (sum)) * 100));
                 graph.color = groupsColor[i % groupsColor.Length];
                 // Each slice is rotated by the angles of the slices before it; e.g. values 1 and 3
@@ -208,6 +209,8 @@ namespace Interface
             {
                 sum += Mathf.Abs(m_values[j, 0]);
             }
+            // All values zero: every slice is empty rather than NaN.
+            if (sum == 0) sum = 1;
 
             float totalAngle = 0;
 
@@ -240,6 +243,8 @@ namespace Interface
         {
             float sum = 0;
             for (int i = 0; i < m_categories.Length; i++) sum += Mathf.Abs(m_values[0, i]);
+            // All values zero: every slice is empty rather than NaN.
+            if (sum == 0) sum = 1;
 
             // Labels start from 180 degrees in the maths convention, measured anticlockwise from
             // the right.
@@ -270,6 +275,8 @@ namespace Interface
             {
                 sum += Mathf.Abs(m_values[j, 0]);
             }
+            // All values zero: every slice is empty rather than NaN.
+            if (sum == 0) sum = 1;
 
             float totalAngle = 90 * 2;
 

@@ -8,7 +8,7 @@ namespace Interface
 {
     /// <summary>
     /// Radar chart: one axis per category, one filled polygon plus outline and points per group,
-    /// all scaled against a shared maximum.
+    /// all scaled against a shared maximum, or per category with autoScaleCategories.
     /// </summary>
     public class Graph_Radar : Graph
     {
@@ -120,6 +120,13 @@ namespace Interface
                 // One is added after rounding up so the outer ring sits beyond the largest value;
                 // a largest magnitude of 4.3 gives 6.
                 _maxValue = Mathf.Ceil(MaxValue) + 1;
+                // The per-category scale is the largest magnitude of each category over all groups.
+                for (int i = 0; i < m_categories.Length; i++)
+                {
+                    _maxValues.Add(0f);
+                    for (int j = 0; j < m_groups.Length; j++)
+                        _maxValues[i] = Mathf.Max(_maxValues[i], Mathf.Abs(m_values[j, i]));
+                }
             }
 
         }
@@ -161,12 +168,12 @@ namespace Interface
                 GameObject groupRadar = Instantiate(prefab_group, content.transform);
                 groupRadar.SetActive(true);
                 RadarChart graph = groupRadar.GetComponent<RadarChart>();
-                // autoScaleCategories selects _maxValues[j], but Initialize clears that list and
-                // never refills it.
-                float divider = autoScaleCategories ? _maxValues[j] : _maxValue;
+                // autoScaleCategories scales each axis by its category's largest magnitude, kept
+                // above zero for a category of zeros.
                 float[] param = new float[m_categories.Length];
                 for (int i = 0; i < param.Length; i++)
                 {
+                    float divider = Mathf.Max(autoScaleCategories ? _maxValues[i] : _maxValue, float.Epsilon);
                     param[i] = Mathf.Abs(m_values[j, i]) / divider;
                 }
                 graph.SetParameters(param);
@@ -234,10 +241,10 @@ namespace Interface
                     GameObject point = Instantiate(prefab_point, _bases[j]);
                     point.SetActive(true);
                     RectTransform rect = point.GetComponent<RectTransform>();
-                    float div = _maxValue;
-                    // Uses the same axis angles as CreateTexts; the radius is the value over
-                    // _maxValue, which is halved below because the anchors span 0 to 1 from the
-                    // centre.
+                    float div = Mathf.Max(autoScaleCategories ? _maxValues[i] : _maxValue, float.Epsilon);
+                    // Uses the same axis angles as CreateTexts; the radius is the value over the
+                    // scale of CreateGroups, which is halved below because the anchors span 0 to 1
+                    // from the centre.
                     float x = Mathf.Abs(m_values[j, i]) / (div) * Mathf.Cos(Mathf.Deg2Rad * (-i) * 360 / m_categories.Length + Mathf.Deg2Rad * 90);
                     float y = Mathf.Abs(m_values[j, i]) / (div) * Mathf.Sin(Mathf.Deg2Rad * (-i) * 360 / m_categories.Length + Mathf.Deg2Rad * 90);
 

@@ -166,8 +166,9 @@ namespace Interface
                     GameObject line = Instantiate(prefab_lineHorizontal, content.transform);
                     line.SetActive(true);
                     RectTransform rect2 = line.GetComponent<RectTransform>();
-                    // The negative angle turns the needle clockwise, as a compass bearing does.
-                    rect2.Rotate(new Vector3(0, 0, 1), -m_values[j, i]);
+                    // The line lies horizontal, so it is turned to the bearing's maths angle, as
+                    // its label is: 0 points up and the negative value turns clockwise.
+                    rect2.Rotate(new Vector3(0, 0, 1), -m_values[j, i] + 90);
                     // The colour index runs over every group and category pair, in the same order
                     // as the legend, so needles and legend entries match.
                     line.GetComponent<UnityEngine.UI.Image>().color = groupsColor[(i + j * m_categories.Length) % groupsColor.Length];

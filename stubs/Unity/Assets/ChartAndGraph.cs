@@ -50,8 +50,9 @@ namespace ChartAndGraph
 
         public void AddGroup(string group)
         {
-            if (!Groups.Contains(group))
-                Groups.Add(group);
+            if (Groups.Contains(group))
+                throw new Exceptions.ChartDuplicateItemException("A group named " + group + " already exists");
+            Groups.Add(group);
         }
 
         public void SetValue(string category, string group, double amount)

@@ -84,6 +84,19 @@ public class PeopleTests
             "call SceneScript.DeleteCurrentPractionner");
         Assert.Empty(Directory.GetFiles(run.GPData + "/Practionners"));
         Assert.Empty(run.Manager.PractionnerManager.Practionners);
+
+        // A second practitioner is offered the first one once for sharing, however often the panel
+        // opens; a renamed profile then a new patient keep one file each.
+        CreatePaulMartin(run);
+        run.Do("set SceneScript.CreatePractionnerPanel/Body/PractionnerLastName/Field Dupont", "set SceneScript.CreatePractionnerPanel/Body/PractionnerFirstName/Field Anne",
+            "call SceneScript.CreatePractionnerFromValuesEntered SceneScript.CreatePractionnerPanel",
+            "set InterfaceManager.panel_account false", "set InterfaceManager.panel_account true", "frames 1",
+            "set InterfaceManager.panel_account false", "set InterfaceManager.panel_account true", "call SceneScript.EditCurrentPractionner", "set SceneScript.EditPractionnerPopup/EditPractionnerPanel/Body/PractionnerLastName/Field Dupond",
+            "call SceneScript.CreatePractionnerFromValuesEntered SceneScript.EditPractionnerPopup/EditPractionnerPanel",
+            "call SceneScript.CreatePatient", "set SceneScript.CreatePatientPanel/Body/PatientLastName/Field Roux",
+            "call SceneScript.CreatePatientFromValuesEntered SceneScript.CreatePatientPanel");
+        Assert.Contains("options=[Martin Paul]", run.Show("AccountSettings.partage"));
+        Assert.Equal(2, Directory.GetFiles(run.GPData + "/Practionners").Length);
     }
 
     static LauncherRun LoggedIn()
@@ -124,6 +137,7 @@ public class PeopleTests
             "set InterfaceManager.patientSearchBar Dur", "call InterfaceManager.SelectPatient InterfaceManager.patientSearchBar", "frames 1");
         Assert.Equal("Durand Hélène", run.Manager.CurrentPatient.UserInformations.LastName + " " + run.Manager.CurrentPatient.UserInformations.FirstName);
         Assert.Contains("Durand Hélène", run.Show("InterfaceManager.patientName"));
+        Assert.Contains("value=2 options=[--|François Lefèvre|Hélène Durand]", run.Show("SceneScript.PatientPanel/ListPatientDropdown"));
         Assert.Equal(Gender.WOMAN, Read<Patient>(run, "Patients", "Hélène.Durand").Gender);
 
         run.Manager.CurrentPatient.SessionsID.Add("session1");
@@ -172,6 +186,18 @@ public class PeopleTests
 
         run.Do("call SceneScript.DeleteCurrentDoctor");
         Assert.Empty(Directory.GetFiles(run.GPData + "/Doctors"));
+
+        // A doctor is created before any patient is selected; removing him keeps the link of a
+        // patient to another doctor.
+        run.Do("call InterfaceManager.DisconnectPatient", "call SceneScript.CreateDoctor", "set SceneScript.CreateDoctorPanel/Body/DoctorLastName/Field Roux",
+            "call SceneScript.CreateDoctorFromValuesEntered SceneScript.CreateDoctorPanel");
+        Assert.Single(Directory.GetFiles(run.GPData + "/Doctors", ".Roux;*"));
+        run.Do("set InterfaceManager.patientSearchBar Dur", "call InterfaceManager.SelectPatient InterfaceManager.patientSearchBar",
+            "call SceneScript.CreateDoctor", "set SceneScript.CreateDoctorPanel/Body/DoctorLastName/Field Faure",
+            "call SceneScript.CreateDoctorFromValuesEntered SceneScript.CreateDoctorPanel",
+            "set Canvas/EditDoctor true", "set AddPatient.doctorSearchBar Roux", "call EditDoctor.ResetPanel", "call EditDoctor.RemoveCurrent");
+        Assert.Equal(Read<Doctor>(run, "Doctors", ".Faure").Id, Read<Patient>(run, "Patients", ".Durand").DoctorIDAttached);
+        Assert.Empty(Directory.GetFiles(run.GPData + "/Doctors", ".Roux;*"));
     }
 
     [Fact]

@@ -184,6 +184,6 @@ public class GPManager : ScriptableObject
     {
         // Managers are cloned, but current selections and the session GameObject are carried over
         // as assigned.
-        return new GPManager(this);
+        return CreateInstance(this);
     }
 }

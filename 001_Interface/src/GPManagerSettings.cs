@@ -30,9 +30,13 @@ public class GPManagerSettings
 
     public GPManagerSettings(GPManagerSettings other)
     {
-        // Only these two fields are set here. The others take their declared defaults.
         PractionnerIDRemembered = other.PractionnerIDRemembered != null ? other.PractionnerIDRemembered.Clone() as string : string.Empty;
         ModulesLocationPaths = other.ModulesLocationPaths != null ? other.ModulesLocationPaths.Clone() as List<string> : new List<string>();
+        dateFormatIndex = other.dateFormatIndex;
+        language = other.language;
+        logoPath = other.logoPath;
+        automaticFileOpening = other.automaticFileOpening;
+        csvFormat = other.csvFormat;
     }
 
     //Deep copy

@@ -48,7 +48,8 @@ public class InputFieldDropdown : MonoBehaviour
         bool desactive = (_isSelected && !isSelected);
         _isSelected = isSelected;
 
-        dropdownScrollView.SetActive(_isSelected);
+        // The list stays as Activation left it (hidden when nothing matches) while selected.
+        dropdownScrollView.SetActive(_isSelected && dropdownScrollView.activeSelf);
         if (active)
             Activation();
         if (desactive)

@@ -254,6 +254,7 @@ public class SceneScript : MonoBehaviour
         for (int i = 0; i < exePaths.Count; i++) {
             StreamReader stream = new StreamReader(jsonPaths[i]);
             string[] vals = stream.ReadLine().Split(new char[] { '.' });
+            stream.Close();
 
             int res = this.CompareVersions(vals, mostRecent);
             if (res > 0) {
@@ -338,6 +339,7 @@ public class SceneScript : MonoBehaviour
         for (int i = 0; i < exePaths.Count; i++) {
             StreamReader stream = new StreamReader(jsonPaths[i]);
             string[] vals = stream.ReadLine().Split(new char[] { '.' });
+            stream.Close();
 
             int res = this.CompareVersions(vals, mostRecent);
             Debug.Log("Result : " + res);
@@ -1416,7 +1418,7 @@ public class SceneScript : MonoBehaviour
             }
 
             _RefreshPatientsDropdowns();
-            PatientPanel.transform.Find("ListPatientDropdown").gameObject.GetComponent<TMP_Dropdown>().value = GPManager.PatientManager.Patients.Count - 1;
+            PatientPanel.transform.Find("ListPatientDropdown").gameObject.GetComponent<TMP_Dropdown>().value = PatientPanel.transform.Find("ListPatientDropdown").gameObject.GetComponent<ListStringIdsDropdownScript>().StringIds.IndexOf(newPatient.Id) + 1;
             CommunicationManager.ExportClass(GPDataFolderPath + "/Practionners/" + GPManager.CurrentPractionner.UserInformations.FirstName + "." + GPManager.CurrentPractionner.UserInformations.LastName + ";" + GPManager.CurrentPractionner.Id + ".json", GPManager.CurrentPractionner);
 
             panel.SetActive(false);
@@ -1655,11 +1657,15 @@ public class SceneScript : MonoBehaviour
             panel.transform.parent.gameObject.SetActive(false);
         }
         else {
-            GPManager.CurrentPatient.DoctorIDAttached = newDoctor.Id != null ? newDoctor.Id.Clone() as string : string.Empty;
+            // Before any patient is selected, the doctor is only added; the new-patient panel
+            // picks it in its list.
+            if (GPManager.CurrentPatient != null)
+                GPManager.CurrentPatient.DoctorIDAttached = newDoctor.Id != null ? newDoctor.Id.Clone() as string : string.Empty;
 
             GPManager.AddDoctor(newDoctor);
 
-            CommunicationManager.ExportClass(GPDataFolderPath + "/Patients/" + GPManager.CurrentPatient.UserInformations.FirstName + "." + GPManager.CurrentPatient.UserInformations.LastName + ";" + GPManager.CurrentPatient.Id + ".json", GPManager.CurrentPatient);
+            if (GPManager.CurrentPatient != null)
+                CommunicationManager.ExportClass(GPDataFolderPath + "/Patients/" + GPManager.CurrentPatient.UserInformations.FirstName + "." + GPManager.CurrentPatient.UserInformations.LastName + ";" + GPManager.CurrentPatient.Id + ".json", GPManager.CurrentPatient);
             panel.SetActive(false);
         }
 
@@ -2473,6 +2479,9 @@ public class SceneScript : MonoBehaviour
                 reader.Close();
             }
             File.Delete("Extractor/output.txt");
+            // No output from the extractor (it timed out, or found no database): nothing to import.
+            if (patientCSVData == null)
+                yield break;
 
             if (verbose) Debug.Log("Pathologies : ");
             foreach (Dictionary<string, string> dic in pathologyCSVData) {
@@ -2699,6 +2708,7 @@ public class SceneScript : MonoBehaviour
         packageAndModuleManager = new Thread(new ThreadStart(_Initialisation));
         packageAndModuleManager.Start();
         packageAndModuleManager.Join();
+        otherConfigurationThread.Join();
         _LoadFilterModuleImages();
 
         _LoadSidebarImages();

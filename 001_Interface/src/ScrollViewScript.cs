@@ -47,7 +47,7 @@ public class ScrollViewScript : MonoBehaviour
                     newSize = ((viewportRect.width - (Padding * 2)) > MaxSize.x ? MaxSize.x : (viewportRect.width - (Padding * 2)));
                 }
 
-                if (newSize != childrenRectTransform.sizeDelta.x)
+                if (newSize != childrenRectTransform.sizeDelta.x || newSize != childrenRectTransform.sizeDelta.y)
                 {
                     // Both sides take the width-derived size, which keeps the child square.
                     childrenRectTransform.sizeDelta = new Vector2(newSize, newSize);
@@ -66,7 +66,7 @@ public class ScrollViewScript : MonoBehaviour
                     newSize = ((viewportRect.height - (Padding * 2)) > MaxSize.y ? MaxSize.y : (viewportRect.height - (Padding * 2)));
                 }
 
-                if (newSize != childrenRectTransform.sizeDelta.y)
+                if (newSize != childrenRectTransform.sizeDelta.y || newSize != childrenRectTransform.sizeDelta.x)
                 {
                     childrenRectTransform.sizeDelta = new Vector2(newSize, newSize);
                 }
@@ -111,7 +111,7 @@ public class ScrollViewScript : MonoBehaviour
     {
         if (Viewport != null)
         {
-            _ViewportContent = Viewport.transform.Find("Content").gameObject;
+            _ViewportContent = Viewport.transform.Find("Content") != null ? Viewport.transform.Find("Content").gameObject : null;
 
             if (_ViewportContent != null)
             {
@@ -123,6 +123,10 @@ public class ScrollViewScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        // Without a viewport content there is nothing to move or fit.
+        if (_ViewportContent == null)
+            return;
+
         // Moves the content only on the frame its height first rises above MinSize.y. For example,
         // a height of 200 puts it at y = -100.
         if (_OldViewportContentSize.y <= MinSize.y)

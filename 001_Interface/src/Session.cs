@@ -104,11 +104,7 @@ public class Session
 
     public override int GetHashCode()
     {
-        return Id.GetHashCode() ^
-        SelectedModuleID.GetHashCode() ^
-        BeginDate.GetHashCode() ^
-        EndDate.GetHashCode() ^
-        Comment.GetHashCode() ^
-        PatientID.GetHashCode();
+        // Equal sessions have the same Id, so the hash is the Id's alone.
+        return Id.GetHashCode();
     }
 }

@@ -92,8 +92,10 @@ namespace Interface
             {
                 Password_Confirmation.GetComponent<Image>().color = Color.white;
             }
+            // The unsaved colours come first, so an empty required name stays red over them.
+            UnsavedFeedback();
             Nom.GetComponent<Image>().color = Nom.text == string.Empty ? new Color(0.91015625f, 0.19921875f, 0.19921875f, 1f) : Color.white;
-            Prenom.GetComponent<Image>().color = Nom.text == string.Empty ? new Color(0.91015625f, 0.19921875f, 0.19921875f, 1f) : Color.white;
+            Prenom.GetComponent<Image>().color = Prenom.text == string.Empty ? new Color(0.91015625f, 0.19921875f, 0.19921875f, 1f) : Color.white;
 
             specialite.options.Clear();
             foreach (ASpeciality aspe in InterfaceManager.singleton.sceneScript.GPManager.specialities)
@@ -101,8 +103,6 @@ namespace Interface
                 specialite.options.Add(aspe.value);
             }
             specialite.options.Sort(delegate (string x, string y) { return x.CompareTo(y); });
-
-            UnsavedFeedback();
         }
 
 
@@ -126,6 +126,7 @@ namespace Interface
             {
                 specialite.inputField.text = string.Empty;
             }
+            partage.ClearOptions();
             foreach (Practionner prac in InterfaceManager.singleton.sceneScript.GPManager.PractionnerManager.Practionners)
             {
                 if (prac != InterfaceManager.singleton.sceneScript.GPManager.CurrentPractionner)
@@ -214,7 +215,8 @@ namespace Interface
 
         public void Validate()
         {
-            if(Nom.text == string.Empty || Prenom.text == string.Empty)
+            // A missing name, or a password that its confirmation does not match, saves nothing.
+            if(Nom.text == string.Empty || Prenom.text == string.Empty || SceneScript.EncodePasswordToBase64(Password.text) != SceneScript.EncodePasswordToBase64(Password_Confirmation.text))
             {
                 return;
             }

@@ -122,6 +122,7 @@ namespace Interface
 			try {
 				_doctor.UserInformations.ZipCode = Int32.Parse (inputField_cp.text);
 			} catch (Exception e) {
+				_doctor.UserInformations.ZipCode = -1;
 			}
 			_doctor.UserInformations.Mail = inputField_mail.text;
 			_doctor.UserInformations.PhoneNumber = inputField_phone.text;
@@ -151,7 +152,7 @@ namespace Interface
 		public void RemoveCurrent()
 		{
 			if (_doctor != null) {
-				if (InterfaceManager.singleton.sceneScript.GPManager.CurrentPatient != null)
+				if (InterfaceManager.singleton.sceneScript.GPManager.CurrentPatient != null && InterfaceManager.singleton.sceneScript.GPManager.CurrentPatient.DoctorIDAttached == _doctor.Id)
 					InterfaceManager.singleton.sceneScript.GPManager.CurrentPatient.DoctorIDAttached = null;
 				InterfaceManager.singleton.sceneScript.GPManager.DoctorManager.Doctors.RemoveAll (x => x.Id == _doctor.Id);
 				File.Delete (InterfaceManager.singleton.GPDataFolderPath + "/Doctors/" + _doctor.UserInformations.FirstName + "." + _doctor.UserInformations.LastName + ";" + _doctor.Id + ".json");

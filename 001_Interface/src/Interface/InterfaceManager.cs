@@ -219,9 +219,8 @@ namespace Interface
 				toggles_launchChoice[2].isOn = false;
 			}
 
-			// The session list items are named by session id; Find returns null if the row is not
-			// built yet, and GetComponent would then throw.
-			if (sceneScript.GPManager.CurrentSession != null)
+			// The session list items are named by session id; the row is ticked once it is built.
+			if (sceneScript.GPManager.CurrentSession != null && content_sessions.transform.Find(sceneScript.GPManager.CurrentSession.Id) != null)
 				content_sessions.transform.Find(sceneScript.GPManager.CurrentSession.Id).GetComponent<Toggle>().isOn = true;
 
 			if (practitionerName != null && sceneScript.GPManager.CurrentPractionner != null)

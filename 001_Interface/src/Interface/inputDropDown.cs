@@ -39,9 +39,9 @@ namespace Interface
         // Start is called before the first frame update
         void Start()
         {
-            Refresh();
             if (content == null)
                 content = panel;
+            Refresh();
         }
 
         private void OnEnable()

@@ -14,7 +14,8 @@ public class SettingsTests
         run.Do("call SceneScript.LoadLocalSettings");
         run.Answering(run.Folder + "/modules", "call SceneScript.BrowseGPModulePath");
         run.Do("set InterfaceManager.languageDropdown 0", "call InterfaceManager.SetLanguage InterfaceManager.languageDropdown",
-            "set InterfaceManager.dateFormatDropdown 1", "frames 2", "call SceneScript.SaveGPGlobalSettings");
+            "set InterfaceManager.dateFormatDropdown 1", "frames 2", "call SceneScript.SaveGPGlobalSettings", "frames 2");
+        Assert.Contains("Balance", run.Show("SceneScript.CategoryListingPopup/CategoryListingPanel/Viewport/Content"));
 
         run.Start();
         Assert.Equal(new[] { run.Folder + "/modules" }, run.Manager.GlobalSettings.ModulesLocationPaths);

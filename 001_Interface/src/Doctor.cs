@@ -26,6 +26,6 @@ public class Doctor
         UserInformations = userInformations != null ? userInformations.Clone() : new UserInformations();
         Specialty = specialty != null ? specialty : string.Empty;
         Adeli = adeli != null ? adeli : string.Empty;
-        PatientsIDAssigned = patientsIDAssigned != null ? patientsIDAssigned.Clone() as List<string> : new List<string>();
+        PatientsIDAssigned = patientsIDAssigned != null ? patientsIDAssigned.Clone() : new List<string>();
     }
 }

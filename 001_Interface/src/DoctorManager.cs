@@ -11,7 +11,7 @@ public class DoctorManager
 
     public DoctorManager(DoctorManager other)
     {
-        Doctors = other.Doctors != null ? (other.Doctors.Clone() as List<Doctor>) : new List<Doctor>();
+        Doctors = other.Doctors != null ? other.Doctors.Clone() : new List<Doctor>();
     }
 
     public void AddDoctor(Doctor doctor)

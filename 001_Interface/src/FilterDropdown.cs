@@ -50,12 +50,12 @@ public class FilterDropdown : MonoBehaviour
     /// </summary>
     public void RefreshRefListChoices()
     {
-        _RefListChoices = GetComponent<Dropdown>() != null && GetComponent<Dropdown>().options != null ? GetComponent<Dropdown>().options.Clone() as List<Dropdown.OptionData> : new List<Dropdown.OptionData>();
+        _RefListChoices = GetComponent<Dropdown>() != null && GetComponent<Dropdown>().options != null ? GetComponent<Dropdown>().options.Clone() : new List<Dropdown.OptionData>();
     }
 
     public void RefreshRefListChoices(List<Dropdown.OptionData> options)
     {
-        _RefListChoices = options != null ? options.Clone() as List<Dropdown.OptionData> : new List<Dropdown.OptionData>();
+        _RefListChoices = options != null ? options.Clone() : new List<Dropdown.OptionData>();
     }
 
     // Use this for initialization

@@ -93,7 +93,7 @@ public class GPManager : ScriptableObject
         CurrentSession = currentSession;
         CurrentSessionGO = currentSessionGO;
         // A null filter becomes an empty list, so ModuleIDsFilter is non-null after any Init.
-        ModuleIDsFilter = moduleIDsFilter != null ? moduleIDsFilter.Clone() as List<string> : new List<string>();
+        ModuleIDsFilter = moduleIDsFilter != null ? moduleIDsFilter.Clone() : new List<string>();
     }
 
     public void Init(GPManager other)
@@ -112,7 +112,7 @@ public class GPManager : ScriptableObject
         CurrentPractionner = other.CurrentPractionner;
         CurrentSession = other.CurrentSession;
         CurrentSessionGO = other.CurrentSessionGO;
-        ModuleIDsFilter = other.ModuleIDsFilter != null ? other.ModuleIDsFilter.Clone() as List<string> : new List<string>();
+        ModuleIDsFilter = other.ModuleIDsFilter != null ? other.ModuleIDsFilter.Clone() : new List<string>();
     }
 
     /// <summary>

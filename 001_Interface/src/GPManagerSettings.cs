@@ -25,13 +25,13 @@ public class GPManagerSettings
     {
         // Null arguments become an empty string or an empty list.
         PractionnerIDRemembered = practionnerIDRemembered != null ? practionnerIDRemembered.Clone() as string : string.Empty;
-        ModulesLocationPaths = modulesLocationPaths != null ? modulesLocationPaths.Clone() as List<string> : new List<string>();
+        ModulesLocationPaths = modulesLocationPaths != null ? modulesLocationPaths.Clone() : new List<string>();
     }
 
     public GPManagerSettings(GPManagerSettings other)
     {
         PractionnerIDRemembered = other.PractionnerIDRemembered != null ? other.PractionnerIDRemembered.Clone() as string : string.Empty;
-        ModulesLocationPaths = other.ModulesLocationPaths != null ? other.ModulesLocationPaths.Clone() as List<string> : new List<string>();
+        ModulesLocationPaths = other.ModulesLocationPaths != null ? other.ModulesLocationPaths.Clone() : new List<string>();
         dateFormatIndex = other.dateFormatIndex;
         language = other.language;
         logoPath = other.logoPath;

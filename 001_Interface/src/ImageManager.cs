@@ -19,7 +19,7 @@ public class ImageManager
     public ImageManager(List<string> imageNames)
     {
         Images = new List<GameObject>();
-        ImageNames = imageNames != null ? imageNames.Clone() as List<string> : new List<string>();
+        ImageNames = imageNames != null ? imageNames.Clone() : new List<string>();
     }
 
     public ImageManager(List<GameObject> images)
@@ -33,7 +33,7 @@ public class ImageManager
     {
         Images = new List<GameObject>();
         // Only names carry over. The new manager starts with no image objects.
-        ImageNames = other.ImageNames != null ? other.ImageNames.Clone() as List<string> : new List<string>();
+        ImageNames = other.ImageNames != null ? other.ImageNames.Clone() : new List<string>();
     }
 
     public List<GameObject> Images

@@ -20,13 +20,13 @@ public class ManualManager
         // Null arguments become an empty string or an empty list, so neither field is null after
         // construction.
         RichTextContent = richTextContent != null ? richTextContent.Clone() as string : string.Empty;
-        ImagePaths = imagePaths != null ? imagePaths.Clone() as List<string> : new List<string>();
+        ImagePaths = imagePaths != null ? imagePaths.Clone() : new List<string>();
     }
 
     public ManualManager(ManualManager other)
     {
         RichTextContent = other.RichTextContent != null ? other.RichTextContent.Clone() as string : string.Empty;
-        ImagePaths = other.ImagePaths != null ? other.ImagePaths.Clone() as List<string> : new List<string>();
+        ImagePaths = other.ImagePaths != null ? other.ImagePaths.Clone() : new List<string>();
     }
 
     //Methods

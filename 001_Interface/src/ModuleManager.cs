@@ -11,7 +11,7 @@ public class ModuleManager
 
     public ModuleManager(ModuleManager other)
     {
-        Modules = other.Modules != null ? (other.Modules.Clone() as List<AModule>) : new List<AModule>();
+        Modules = other.Modules != null ? other.Modules.Clone() : new List<AModule>();
     }
 
     public void AddModule(AModule module)

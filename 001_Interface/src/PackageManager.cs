@@ -11,7 +11,7 @@ public class PackageManager
 
     public PackageManager(PackageManager other)
     {
-        Packages = other.Packages != null ? (other.Packages.Clone() as List<APackage>) : new List<APackage>();
+        Packages = other.Packages != null ? other.Packages.Clone() : new List<APackage>();
     }
 
     public void AddPackage(APackage package)

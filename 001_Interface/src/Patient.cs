@@ -39,7 +39,7 @@ public class Patient
         UserInformations = userInformations != null ? userInformations.Clone() : new UserInformations();
         BirthDate = birthDate;
         DoctorIDAttached = doctorIDAttached != null ? doctorIDAttached : string.Empty;
-        SessionsID = sessionsID != null ? sessionsID.Clone() as List<string> : new List<string>();
+        SessionsID = sessionsID != null ? sessionsID.Clone() : new List<string>();
         Pathology = pathology != null ? pathology : string.Empty;
         Gender = gender;
         PrescriptionDate = prescriptionDate;

@@ -11,7 +11,7 @@ public class PatientManager
 
     public PatientManager(PatientManager other)
     {
-        Patients = other.Patients != null ? (other.Patients.Clone() as List<Patient>) : new List<Patient>();
+        Patients = other.Patients != null ? other.Patients.Clone() : new List<Patient>();
     }
 
     public void AddPatient(Patient patient)

@@ -53,12 +53,12 @@ public class Practionner
         UserInformations = userInformations != null ? userInformations.Clone() : new UserInformations();
         Password = password != null ? password : string.Empty;
         RegistrationDate = registrationDate;
-        InformationsSharedWith = informationsSharedWith != null ? informationsSharedWith.Clone() as List<string> : new List<string>();
+        InformationsSharedWith = informationsSharedWith != null ? informationsSharedWith.Clone() : new List<string>();
         Adeli = adeli != null ? adeli : string.Empty;
         AdditionalNotes = additionalNotes != null ? additionalNotes : string.Empty;
         Specialty = specialty != null ? specialty : string.Empty;
         SharedPatients = sharedPatients != null ? new Dictionary<string, List<string>>(sharedPatients) : new Dictionary<string, List<string>>();
-        AllPatients = allPatients != null ? allPatients.Clone() as List<string> : new List<string>();
+        AllPatients = allPatients != null ? allPatients.Clone() : new List<string>();
         SecretQuestion = secretQuestion != null ? secretQuestion : string.Empty;
         SecretAnswer = secretAnswer != null ? secretAnswer : string.Empty;
         UserPresets = userPresets != null ? new Dictionary<string, Preset>(userPresets) : new Dictionary<string, Preset>();

@@ -11,7 +11,7 @@ public class PractionnerManager
 
     public PractionnerManager(PractionnerManager other)
     {
-        Practionners = other.Practionners != null ? (other.Practionners.Clone() as List<Practionner>) : new List<Practionner>();
+        Practionners = other.Practionners != null ? other.Practionners.Clone() : new List<Practionner>();
     }
 
     public void AddPractionner(Practionner practionner)

@@ -27,6 +27,6 @@ public class Preset
         GraphType = graphType;
         DisplayInputValues = displayInputValues;
         DisplayOutputValues = displayOutputValues;
-        PropertyIds = propertyIds != null ? propertyIds.Clone() as List<string> : new List<string>();
+        PropertyIds = propertyIds != null ? propertyIds.Clone() : new List<string>();
     }
 }

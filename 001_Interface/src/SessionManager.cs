@@ -13,12 +13,12 @@ public class SessionManager
     {
         // A null list gives an empty one. Otherwise Sessions holds the result of the list's
         // Clone().
-        Sessions = sessions!=null ? (sessions.Clone() as List<Session>) : new List<Session>();
+        Sessions = sessions!=null ? sessions.Clone() : new List<Session>();
     }
 
     public SessionManager(SessionManager other)
     {
-        Sessions = other.Sessions != null ? (other.Sessions.Clone() as List<Session>) : new List<Session>();
+        Sessions = other.Sessions != null ? other.Sessions.Clone() : new List<Session>();
     }
 
     public void AddSession(Session session)

@@ -12,12 +12,12 @@ public class StepManager
     public StepManager(List<AStep> steps)
     {
         // A null list gives an empty one, so Steps is non-null after construction.
-        Steps = steps!=null ? (steps.Clone() as List<AStep>) : new List<AStep>();
+        Steps = steps!=null ? steps.Clone() : new List<AStep>();
     }
 
     public StepManager(StepManager other)
     {
-        Steps = other.Steps != null ? (other.Steps.Clone() as List<AStep>) : new List<AStep>();
+        Steps = other.Steps != null ? other.Steps.Clone() : new List<AStep>();
     }
 
     public void AddStep(AStep step)

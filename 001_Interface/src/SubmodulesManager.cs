@@ -12,12 +12,12 @@ public class SubmodulesManager
     public SubmodulesManager(List<ASubmodule> submodules)
     {
         // A null list gives an empty Submodules list. Otherwise it holds the list's Clone().
-        Submodules = submodules != null ? (submodules.Clone() as List<ASubmodule>) : new List<ASubmodule>();
+        Submodules = submodules != null ? submodules.Clone() : new List<ASubmodule>();
     }
 
     public SubmodulesManager(SubmodulesManager other)
     {
-        Submodules = other.Submodules != null? (other.Submodules.Clone() as List<ASubmodule>) : new List<ASubmodule>();
+        Submodules = other.Submodules != null? other.Submodules.Clone() : new List<ASubmodule>();
     }
 
     public void AddSubmodule(ASubmodule submodule)

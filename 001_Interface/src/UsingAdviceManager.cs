@@ -19,13 +19,13 @@ public class UsingAdviceManager
         // Null text becomes empty, and a null list becomes an empty list. A given list is stored
         // through its Clone().
         RichTextContent = richTextContent != null ? (richTextContent.Clone() as string) : string.Empty;
-        ImagePaths = imagePaths != null ? (imagePaths.Clone() as List<string>) : new List<string>();
+        ImagePaths = imagePaths != null ? imagePaths.Clone() : new List<string>();
     }
 
     public UsingAdviceManager(UsingAdviceManager other)
     {
         RichTextContent = other.RichTextContent != null ? (other.RichTextContent.Clone() as string) : string.Empty;
-        ImagePaths = other.ImagePaths != null ? (other.ImagePaths.Clone() as List<string>) : new List<string>();
+        ImagePaths = other.ImagePaths != null ? other.ImagePaths.Clone() : new List<string>();
     }
 
     public void AddImagePath(string imageName)

@@ -279,35 +279,35 @@ public class SceneScript : MonoBehaviour
         }
     }
 
-    private int CompareVersions(string[] str2, string[] str1)
+    private int CompareVersions(string[] version, string[] otherVersion)
     {
-        if (str1.Length < 3) {
+        if (otherVersion.Length < 3) {
             string[] copy = new string[3] { "0", "0", "0" };
-            for (int i = 0; i < str1.Length; i++) {
-                copy[i] = str1[i];
+            for (int i = 0; i < otherVersion.Length; i++) {
+                copy[i] = otherVersion[i];
             }
-            str1 = copy;
+            otherVersion = copy;
         }
-        if (str2.Length < 3) {
+        if (version.Length < 3) {
             string[] copy = new string[3] { "0", "0", "0" };
-            for (int i = 0; i < str2.Length; i++) {
-                copy[i] = str2[i];
+            for (int i = 0; i < version.Length; i++) {
+                copy[i] = version[i];
             }
-            str2 = copy;
+            version = copy;
         }
 
-        Debug.Log("Look most recent between : " + string.Join(".", str2) + " and " + string.Join(".", str1));
-        str1 = str1.Select(part => part.PadLeft(10, '0')).ToArray();
-        str2 = str2.Select(part => part.PadLeft(10, '0')).ToArray();
+        Debug.Log("Look most recent between : " + string.Join(".", version) + " and " + string.Join(".", otherVersion));
+        otherVersion = otherVersion.Select(part => part.PadLeft(10, '0')).ToArray();
+        version = version.Select(part => part.PadLeft(10, '0')).ToArray();
 
-        if (str2[0].CompareTo(str1[0]) != 0) {
-            return str2[0].CompareTo(str1[0]);
+        if (version[0].CompareTo(otherVersion[0]) != 0) {
+            return version[0].CompareTo(otherVersion[0]);
         }
-        else if (str2[1].CompareTo(str1[1]) != 0) {
-            return str2[1].CompareTo(str1[1]);
+        else if (version[1].CompareTo(otherVersion[1]) != 0) {
+            return version[1].CompareTo(otherVersion[1]);
         }
-        else if (str2[2].CompareTo(str1[2]) != 0) {
-            return str2[2].CompareTo(str1[2]);
+        else if (version[2].CompareTo(otherVersion[2]) != 0) {
+            return version[2].CompareTo(otherVersion[2]);
         }
         return 0;
     }
@@ -1097,7 +1097,7 @@ public class SceneScript : MonoBehaviour
 
             newInformationsSharedWith.Add(pract.Id);
         }
-        newPractionner.InformationsSharedWith = (newInformationsSharedWith.Clone() as List<string>);
+        newPractionner.InformationsSharedWith = newInformationsSharedWith.Clone();
         practDropdown.Results.Clear();
 
         CommunicationManager.ExportClass(GPDataFolderPath + "/Practionners/" + newPractionner.UserInformations.FirstName + "." + newPractionner.UserInformations.LastName + ";" + newPractionner.Id + ".json", newPractionner);
@@ -1290,7 +1290,7 @@ public class SceneScript : MonoBehaviour
     private void _RefreshPatientsDropdowns()
     {
         if (GPManager.CurrentPractionner != null) {
-            List<string> patientIds = GPManager.CurrentPractionner.AllPatients.Clone() as List<string>;
+            List<string> patientIds = GPManager.CurrentPractionner.AllPatients.Clone();
 
             ListStringIdsDropdownScript patDropdownScript = PatientPanel.transform.Find("ListPatientDropdown").gameObject.GetComponent<ListStringIdsDropdownScript>();
 
@@ -1897,15 +1897,15 @@ public class SceneScript : MonoBehaviour
         GameObject panel3 = InterfaceManager.singleton.content_settings_3;
 
         Dictionary<string, KeyValuePair<object, object>> parametersSortable = new Dictionary<string, KeyValuePair<object, object>>();
-        foreach (KeyValuePair<string, AParameter> item2 in session.InputValues.SessionParametersManager.ParameterManager.Parameters) {
-            parametersSortable[item2.Key] = new KeyValuePair<object, object>(item2.Value.Content, null);
+        foreach (KeyValuePair<string, AParameter> parameter in session.InputValues.SessionParametersManager.ParameterManager.Parameters) {
+            parametersSortable[parameter.Key] = new KeyValuePair<object, object>(parameter.Value.Content, null);
         }
-        foreach (KeyValuePair<string, AParameter> item2 in session.OutputValues.SessionParametersManager.ParameterManager.Parameters) {
-            if (parametersSortable.ContainsKey(item2.Key)) {
-                parametersSortable[item2.Key] = new KeyValuePair<object, object>(parametersSortable[item2.Key].Key, item2.Value.Content);
+        foreach (KeyValuePair<string, AParameter> parameter in session.OutputValues.SessionParametersManager.ParameterManager.Parameters) {
+            if (parametersSortable.ContainsKey(parameter.Key)) {
+                parametersSortable[parameter.Key] = new KeyValuePair<object, object>(parametersSortable[parameter.Key].Key, parameter.Value.Content);
             }
             else {
-                parametersSortable[item2.Key] = new KeyValuePair<object, object>(null, item2.Value.Content);
+                parametersSortable[parameter.Key] = new KeyValuePair<object, object>(null, parameter.Value.Content);
             }
         }
 
@@ -2168,7 +2168,7 @@ public class SceneScript : MonoBehaviour
             Destroy(content.transform.GetChild(index).gameObject);
         }
 
-        Session session1 = GPManager.CurrentSession;
+        Session selectedSession = GPManager.CurrentSession;
 
         GPManager.CurrentSession = null;
         GPManager.CurrentSessionGO = null;
@@ -2194,7 +2194,7 @@ public class SceneScript : MonoBehaviour
                         item.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent<Image>().sprite = InterfaceManager.singleton.GetSpriteFromModule(moduleAssigned);
                         item.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent<Image>().color = Color.white;
 
-                        if (session1 == session) {
+                        if (selectedSession == session) {
                             item.GetComponent<Toggle>().isOn = true;
                             GPManager.CurrentSession = session;
                             GPManager.CurrentSessionGO = item;
@@ -2203,14 +2203,14 @@ public class SceneScript : MonoBehaviour
 
                         string moduleName = item.transform.Find("ModuleInfos/ModuleName").gameObject.GetComponent<TextMeshProUGUI>().text;
                         string[] names = moduleName.Split(new char[] { ';' });
-                        int a = 0;
+                        int languageIndex = 0;
                         if (LocalizationManager.CurrentLanguage == "English")
-                            a = 1;
+                            languageIndex = 1;
                         if (names.Length == 5) {
-                            moduleName = names[3 + a];
+                            moduleName = names[3 + languageIndex];
                         }
                         else if (names.Length == 2) {
-                            moduleName = names[a];
+                            moduleName = names[languageIndex];
                         }
                         else {
                             moduleName = names[0];
@@ -2258,7 +2258,7 @@ public class SceneScript : MonoBehaviour
             currentItemSessions.Add(content.transform.GetChild(index).gameObject.name);
         }
 
-        Session session1 = GPManager.CurrentSession;
+        Session selectedSession = GPManager.CurrentSession;
 
         GPManager.SessionManager.Sessions.Sort((x, y) => DateTime.Compare(y.BeginDate.Value, x.BeginDate.Value));
 
@@ -2285,14 +2285,14 @@ public class SceneScript : MonoBehaviour
 
                         string moduleName = item.transform.Find("ModuleInfos/ModuleName").gameObject.GetComponent<TextMeshProUGUI>().text;
                         string[] names = moduleName.Split(new char[] { ';' });
-                        int a = 0;
+                        int languageIndex = 0;
                         if (LocalizationManager.CurrentLanguage == "English")
-                            a = 1;
+                            languageIndex = 1;
                         if (names.Length == 5) {
-                            moduleName = names[3 + a];
+                            moduleName = names[3 + languageIndex];
                         }
                         else if (names.Length == 2) {
-                            moduleName = names[a];
+                            moduleName = names[languageIndex];
                         }
                         else {
                             moduleName = names[0];
@@ -2323,7 +2323,7 @@ public class SceneScript : MonoBehaviour
                         Destroy(item.GetComponent<MouseEventsAction>());
 
 
-                        if (session1 == session) {
+                        if (selectedSession == session) {
                             item.GetComponent<Toggle>().isOn = true;
                             GPManager.CurrentSession = session;
                             GPManager.CurrentSessionGO = item;

@@ -135,16 +135,16 @@ namespace Interface {
 					int usage = (int)module.Usage;
 					int family = (int)module.Family;
 
-					bool uu = (_usage == 0 || isBinaryInclude(_usage, usage));
-					bool uf = (_family == 0 || isBinaryInclude(_family, family));
-					bool up = true;
+					bool usageMatches = (_usage == 0 || isBinaryInclude(_usage, usage));
+					bool familyMatches = (_family == 0 || isBinaryInclude(_family, family));
+					bool pathologiesMatch = true;
 					// Pathology toggles combine with AND: a module must list every pathology whose
 					// toggle name is on.
 					for (int n = 0; n < toggleChoicePathologies.Length; n++)
 						if (toggleChoicePathologies[n].isOn)
-							up = up && module.PathologieList.Contains(toggleChoicePathologies[n].name);
+							pathologiesMatch = pathologiesMatch && module.PathologieList.Contains(toggleChoicePathologies[n].name);
 
-					if ((usePathologies && uu && up) || (!usePathologies && uu && uf))
+					if ((usePathologies && usageMatches && pathologiesMatch) || (!usePathologies && usageMatches && familyMatches))
 					{
 						if (module != null)
 						{

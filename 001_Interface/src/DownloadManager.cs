@@ -432,13 +432,13 @@ public class DownloadManager : MonoBehaviour
                 using (HttpWebResponse response = (HttpWebResponse)webRequest.GetResponse())
                 {
 
-                    bool c;
+                    bool resume;
                     if (response.StatusCode == HttpStatusCode.PartialContent)
-                        c = true;
+                        resume = true;
                     else
                     {
                         // The whole file comes again: it is written from its start.
-                        c = false;
+                        resume = false;
                         _currentSize = 0;
                     }
 
@@ -446,7 +446,7 @@ public class DownloadManager : MonoBehaviour
                     if (thread_verbose)
                         Debug.Log("Response : " + response.ToString());
 
-                    using (BinaryWriter w = new BinaryWriter(File.Open(new FileInfo(_downloader.tmpLocation + "/" + thread_fileName + ".tmp").FullName, c == true ? FileMode.Append : FileMode.Create, FileAccess.Write)))
+                    using (BinaryWriter w = new BinaryWriter(File.Open(new FileInfo(_downloader.tmpLocation + "/" + thread_fileName + ".tmp").FullName, resume == true ? FileMode.Append : FileMode.Create, FileAccess.Write)))
                     using (Stream stream = response.GetResponseStream())
                     {
                         BinaryReader r = new BinaryReader(stream);

@@ -61,15 +61,13 @@ namespace MdbToTxt
             OleDbConnection MyConnection = new OleDbConnection();
             string sql = null;
             string sqlExport = "";
-            string destinationfile = null;
 
             Int32 dataCount = 0;
             //On spécifie les instructions de connection,
             String strProvider = "PROVIDER=Microsoft.Jet.OLEDB.4.0;" +
                                     "Data Source = ";
-            String strMDBPath = MDBPATH;
 
-            MyConnection.ConnectionString = strProvider + strMDBPath;
+            MyConnection.ConnectionString = strProvider + MDBPATH;
             //Obtention de la source de données
             DataSet MyDataset = new DataSet();
             //Instruction SQL
@@ -77,18 +75,17 @@ namespace MdbToTxt
             System.Console.WriteLine("Salut " + sql);
             //Requête
 
-            Int32 ExportColumnNo = ColumnNumber;
-            OleDbDataAdapter MyCommand = new OleDbDataAdapter(sql, MyConnection);
+            OleDbDataAdapter MyAdapter = new OleDbDataAdapter(sql, MyConnection);
             // Fill opens and closes the connection itself, so the Close below only matters if the
             // connection was already open.
-            MyCommand.Fill(MyDataset, tableName);
+            MyAdapter.Fill(MyDataset, tableName);
 
             dataCount = MyDataset.Tables[tableName].Rows.Count;
             MyConnection.Close();
 
             // Only the first ColumnNumber columns in table order are exported, so the count passed
             // in must not exceed the table's column count or Columns[i] throws.
-            for (int i = 0; i < ExportColumnNo; i++)
+            for (int i = 0; i < ColumnNumber; i++)
             {
                 sqlExport = sqlExport + MyDataset.Tables[tableName].Columns[i].ColumnName + ";";
             }
@@ -101,7 +98,7 @@ namespace MdbToTxt
 
             for (int jj = 0; jj < dataCount; jj++)
             {
-                for (int ii = 0; ii < ExportColumnNo; ii++)
+                for (int ii = 0; ii < ColumnNumber; ii++)
                 {
                     // Values are concatenated as-is, so a ';' or newline inside a field shifts
                     // columns in the output, and DBNull becomes an empty field.
